@@ -1,0 +1,88 @@
+using UnityEngine;
+
+public class FabricManagerID
+{
+    public enum SoundEvent
+    {
+        NONE = 1000,
+        _UnSet_ = 3,
+        en_pmk_charge = 36,
+        en_pmk_hit = 37,
+        en_pmk_horse_idle = 38,
+        en_pmk_horse_move = 39,
+        en_pmk_hurt = 40,
+        en_pmk_miss = 41,
+        en_pmk_stuned = 42,
+        en_pmk_sword = 43,
+        go_pmk_attack = 44,
+        go_pmk_die = 45,
+        go_pmk_idle = 46,
+        go_pmk_spot = 47,
+        go_pmk_walk = 48,
+        mi_pmk_ambiance = 49,
+        mi_pmk_chest = 50,
+        mi_pmk_door_open = 51,
+        mi_pmk_doorLocked = 52,
+        mi_pmk_fern = 53,
+        mi_pmk_gold = 54,
+        mi_pmk_health = 55,
+        mi_pmk_key = 64,
+        mi_pmk_magic = 56,
+        mi_pmk_pu_equipment = 57,
+        mi_pmk_pu_magic = 58,
+        mus_pmk_battle = 5,
+        mus_pmk_roam = 4,
+        mus_pmk_title = 6,
+        mus_pmk_tournament = 7,
+        no_pmk_attack = 59,
+        no_pmk_die = 60,
+        no_pmk_idle = 61,
+        no_pmk_run = 65,
+        no_pmk_spot = 62,
+        no_pmk_walk = 63,
+        pl_pmk_charge01 = 12,
+        pl_pmk_charge02 = 13,
+        pl_pmk_hit = 14,
+        pl_pmk_horse_idle = 15,
+        pl_pmk_horse_move = 16,
+        pl_pmk_hurt = 17,
+        pl_pmk_miss = 18,
+        pl_pmk_sword = 19,
+        sfx_BtnClick = 0,
+        stng_pmk_death = 8,
+        stng_pmk_level = 9,
+        stng_pmk_roam = 10,
+        stng_pmk_spoted = 11,
+        stng_pmk_complete = 66,
+        UI_pmk_btn_clic = 20,
+        UI_pmk_cust_armor = 21,
+        UI_pmk_cust_locked = 22,
+        UI_pmk_cust_rider = 23,
+        UI_pmk_cust_shield = 24,
+        UI_pmk_cust_sword = 25,
+        UI_pmk_health = 26,
+        UI_pmk_popup_in = 27,
+        UI_pmk_popup_out = 28,
+        UI_pmk_purchase = 29,
+        UI_pmk_rs_buttons = 30,
+        UI_pmk_rs_frames = 31,
+        UI_pmk_rs_items = 32,
+        UI_pmk_rs_succes = 33,
+        UI_pmk_rs_tally = 34,
+        UI_pmk_rs_title = 35,
+    }
+
+    public enum Group
+    {
+        NONE = 1,
+        GAME_GROUP = 0,
+    }
+
+    public enum SoundPrefab
+    {
+        NONE = 1000,
+        MUSIC_GAME = 0,
+        SFX_GAME = 3,
+        SFX_UI = 4,
+    }
+}
