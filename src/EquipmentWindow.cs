@@ -205,7 +205,7 @@ private void AcceptPurchaseNext()
 		
 		Singleton<WindowsManager>.Instance.RemoveWindow(m_WindowID);
 		
-		if(oNextScreen != WindowID.ID.NULL)
+		if(oNextScreen != WindowID.ID.None)
 		{
 			Singleton<WindowsManager>.Instance.PushWindow(oNextScreen, 0, null, "Windows");
 		}

@@ -256,7 +256,7 @@ public class PlayerController : MovingObject
         }
     }
 
-    public void MoveTo(Vector3 i_MoveTo, bool i_OnInteractObj)
+    public void MoveTo(Vector3 i_MoveTo, bool i_OnInteractObj = false)
     {
         if (CanMove())
         {		
@@ -772,7 +772,7 @@ public class PlayerController : MovingObject
 			
 			if(bCharge)
 			{
-				Singleton<FeedbackManager>.Instance.addFeedback(_transform, FeedbackManager.FeedbackType.ChargeHit);
+				Singleton<FeedbackManager>.Instance.addFeedback(_transform, FeedbackManager.FeedbackType.ChargeHit, string.Empty);
 			}
 			
 	        Vector3 dirHit = (i_Origin - _transform.position).normalized;
@@ -823,7 +823,7 @@ public class PlayerController : MovingObject
         if (!m_IsDead)
         {
 			// Dead Animations
-			Singleton<FeedbackManager>.Instance.addFeedback(_transform, FeedbackManager.FeedbackType.DefaultKill);
+			Singleton<FeedbackManager>.Instance.addFeedback(_transform, FeedbackManager.FeedbackType.DefaultKill, string.Empty);
             
 			Hud.StopAlert();
 			

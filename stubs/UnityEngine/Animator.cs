@@ -1,0 +1,100 @@
+// Stand-in for Unity's Animator and AnimatorStateInfo: only the members the game calls, plus host setters.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		public int nameHash;
+		public float normalizedTime;
+	}
+
+	public class Animator : Behaviour
+	{
+		// Serialized so that Instantiate copies them.
+		[Serializable]
+		class StateLength
+		{
+			public int hash;
+			public float seconds;
+		}
+
+		[SerializeField] List<StateLength> m_StateLengths = new List<StateLength>();
+		[SerializeField] int m_DefaultState;
+
+		// Runtime state, made fresh in each copy.
+		[NonSerialized] bool m_Started;
+		[NonSerialized] int m_State;
+		[NonSerialized] float m_Time;	// time in the state, already multiplied by speed
+		[NonSerialized] float m_Speed = 1f;
+		[NonSerialized] Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		[NonSerialized] Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+
+		// Host: the length of a state (1 s unless set).
+		public void SetStateLength(int hash, float seconds)
+		{
+			StateLength entry = m_StateLengths.Find(s => s.hash == hash);
+			if (entry == null)
+			{
+				entry = new StateLength { hash = hash };
+				m_StateLengths.Add(entry);
+			}
+			entry.seconds = seconds;
+		}
+
+		// Host: the state it is in at first (0 unless set).
+		public int defaultState
+		{
+			get { return m_DefaultState; }
+			set { m_DefaultState = value; }
+		}
+
+		public float speed
+		{
+			get { return m_Speed; }
+			set { m_Speed = value; }
+		}
+
+		// Switches to the state from its start (also when it is the current state).
+		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
+		{
+			m_Started = true;
+			m_State = stateNameHash;
+			m_Time = normalizedTime * StateLengthOf(stateNameHash);
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			int state = m_Started ? m_State : m_DefaultState;
+			return new AnimatorStateInfo { nameHash = state, normalizedTime = m_Time / StateLengthOf(state) };
+		}
+
+		public void SetFloat(string name, float value) { m_Floats[name] = value; }
+
+		public float GetFloat(string name)
+		{
+			float value;
+			return m_Floats.TryGetValue(name, out value) ? value : 0f;
+		}
+
+		public void SetBool(string name, bool value) { m_Bools[name] = value; }
+
+		public bool GetBool(string name)
+		{
+			bool value;
+			return m_Bools.TryGetValue(name, out value) && value;
+		}
+
+		float StateLengthOf(int hash)
+		{
+			StateLength entry = m_StateLengths.Find(s => s.hash == hash);
+			return entry != null && entry.seconds > 0f ? entry.seconds : 1f;
+		}
+
+		protected internal override void OnEngineTick(float deltaTime, float unscaledDeltaTime)
+		{
+			m_Time += deltaTime * m_Speed;
+		}
+	}
+}

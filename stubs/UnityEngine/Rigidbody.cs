@@ -1,0 +1,44 @@
+// Stand-in for Unity's Rigidbody: a velocity that moves the body and dies down (see Physics.Simulate).
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force,
+		Acceleration,
+		Impulse,
+		VelocityChange
+	}
+
+	public class Rigidbody : Component
+	{
+		public float mass = 1f;
+		// Damping per second; it also stands in for the floor's friction, so it is not 0 by default.
+		public float drag = 5f;
+
+		Vector3 m_Velocity;
+
+		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			float m = mass > 0f ? mass : 1f;
+			switch (mode)
+			{
+				case ForceMode.Impulse: m_Velocity += force / m; break;
+				case ForceMode.VelocityChange: m_Velocity += force; break;
+				// Continuous modes: as if held for one physics step.
+				case ForceMode.Force: m_Velocity += force / m * Time.fixedDeltaTime; break;
+				case ForceMode.Acceleration: m_Velocity += force * Time.fixedDeltaTime; break;
+			}
+		}
+
+		// One physics step: move, then damp.
+		internal void Integrate(float dt)
+		{
+			if (m_Velocity.sqrMagnitude == 0f) return;
+			transform.position = transform.position + m_Velocity * dt;
+			m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
+			if (m_Velocity.sqrMagnitude < 1e-6f) m_Velocity = Vector3.zero;
+		}
+	}
+}
