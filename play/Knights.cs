@@ -13,12 +13,12 @@ public static partial class Scenes
 		e.m_AttackPower = 3;
 		e.m_FreeroamWanted = 2f;
 		e.m_AttackWanted = 4f;
-		e.m_ChargeWanted = 16f;
+		e.m_ChargeWanted = 20f;
 		e.m_DetectRange = 12f;
 		e.m_AttackRange = 8f;
 		e.m_StartFreeroamRange = 20f;
-		e.m_AttackTimeToDo = 1.5f;
-		e.mChargeLenght = 0.8f;
+		e.m_AttackTimeToDo = 3f;
+		e.mChargeLenght = 1.2f;
 		GameObject horse = Go("Horse", go);
 		e.oHorseAnim = Mecanim(horse, (int)Senario3DAnim.Horse_Run);
 		e.m_HorseRenderer = Skin("HorseMesh", horse);

@@ -6,6 +6,7 @@ using Save = ProgressionManager.ProgressionSaveInfo;
 public static partial class Scenes
 {
 	const float S = 10f; // LevelBuilder.mRoomSize; Door.MoveCollider puts the boss trigger 5 units in, at the room's centre
+	const float Gap = 5f; // the opening in a wall, where a door sits
 	const int Interactive = 9, Floor = 10, Wall = 11, Player = 13, Enemy = 14;
 
 	// kits by opening: up = -x, down = +x, left = -z, right = +z (LevelBuilder's flags)
@@ -306,29 +307,29 @@ public static partial class Scenes
 	{
 		Vector3 along = new Vector3(Mathf.Abs(side.z), 0f, Mathf.Abs(side.x));
 		Vector3 thick = new Vector3(Mathf.Abs(side.x), 0f, Mathf.Abs(side.z)) * 0.4f;
-		Vector3 edge = side * (S / 2f) + Vector3.up * 1.5f;
+		Vector3 edge = side * (S / 2f) + Vector3.up * 0.6f;
 		if (!open)
 		{
-			Box(Go("Wall", kit), Wall, edge, thick + along * S + Vector3.up * 3f);
+			Box(Go("Wall", kit), Wall, edge, thick + along * S + Vector3.up * 1.2f);
 			return;
 		}
-		float length = (S - 4f) / 2f;
+		float length = (S - Gap) / 2f;
 		for (int i = -1; i <= 1; i += 2)
-			Box(Go("Wall", kit), Wall, edge + along * (i * (2f + length / 2f)), thick + along * length + Vector3.up * 3f);
+			Box(Go("Wall", kit), Wall, edge + along * (i * (Gap + length) / 2f), thick + along * length + Vector3.up * 1.2f);
 	}
 
 	// A door in a wall gap: an Interactive trigger, the door that swings, and the lock that blocks the gap until it opens.
 	static GameObject Door(string name)
 	{
 		GameObject go = Go(name);
-		Box(go, Interactive, new Vector3(0f, 1.75f, 0f), new Vector3(name == "DoorBoss" ? 2f : 0.8f, 3.5f, 4f), true);
+		Box(go, Interactive, new Vector3(0f, 1.75f, 0f), new Vector3(name == "DoorBoss" ? 2f : 0.8f, 3.5f, Gap), true);
 		Door door = go.AddComponent<Door>();
 		door.m_Type = InteractiveObject.Type.door;
 		door.m_InteractRange = 2.5f;
 		door.oRigidDoor = Go("Door", go);
 		Anim(door.oRigidDoor, "Doors_Open", "Doors_OpenINV");
 		door.oRigidLock = Go("Lock", go);
-		Box(door.oRigidLock, Wall, new Vector3(0f, 1.5f, 0f), new Vector3(0.3f, 3f, 4f));
+		Box(door.oRigidLock, Wall, new Vector3(0f, 0.6f, 0f), new Vector3(0.3f, 1.2f, Gap));
 		door.oKeyFx = Anim(Go("KeyFx", go, 0f, 3f, 0f), "fxKeyMissingIN", "fxKeyMissingOUT");
 		door.m_KeyScript = door.oKeyFx.gameObject.AddComponent<FaceCamera>();
 		return go;
@@ -391,7 +392,7 @@ public static partial class Scenes
 	static GameObject PlayerCharacter(GameObject charge)
 	{
 		GameObject go = Go("PlayerCharacter");
-		Box(go, Player, new Vector3(0f, 1.1f, 0f), new Vector3(1f, 2f, 1.6f));
+		Box(go, Player, new Vector3(0f, 1.1f, 0f), new Vector3(1f, 2f, 1f));
 		go.AddComponent<Rigidbody>();
 		PlayerController p = go.AddComponent<PlayerController>();
 		p.m_MaxHP = 10;
@@ -399,7 +400,7 @@ public static partial class Scenes
 		GameObject horse = Go("Horse", go);
 		Mecanim(horse, (int)chaHorse_Controller.Base_Layer.Idle);
 		p.m_HorseRenderer = Skin("HorseMesh", horse);
-		GameObject rider = Go("Knight", go, 0f, 1f, 0f);
+		GameObject rider = Go("Knight", go);
 		Mecanim(rider, (int)chaKnight_Controller.Base_Layer.Idle);
 		p.m_Knight = rider.AddComponent<Knight>();
 		p.m_KnightRenderer = Skin("KnightMesh", rider);

@@ -55,8 +55,8 @@ public static partial class Scenes
 		Button(help.gameObject, "OnClick_OK");
 
 		PausePopup pause = Window<PausePopup>("Popups", "PausePopup");
-		pause.oMusicSprite = Button(pause.gameObject, "OnMusicChange").GetComponent<UISprite>();
-		pause.oSFXSprite = Button(pause.gameObject, "OnSFXChange").GetComponent<UISprite>();
+		pause.oMusicSprite = Go("MusicIcon", Button(pause.gameObject, "OnMusicChange").gameObject).AddComponent<UISprite>();
+		pause.oSFXSprite = Go("SFXIcon", Button(pause.gameObject, "OnSFXChange").gameObject).AddComponent<UISprite>();
 		foreach (string b in new[] { "OnClick_Resume", "OnClick_Help", "OnClick_Quit" }) Button(pause.gameObject, b);
 
 		OneButtonPopup one = Window<OneButtonPopup>("Popups", "OneButtonPopup");

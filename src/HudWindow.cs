@@ -59,6 +59,8 @@ public class HudWindow : Window
 
 	public void OnFadeOutComplete()
 	{
+		// leaving the level: the pause held by the Hud's focus goes with it
+		Time.timeScale = 1f;
 		Singleton<WindowsManager>.Instance.RemoveWindow(WindowID.ID.Hud, GetDisplayIndex());
 	}
 }

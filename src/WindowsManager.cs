@@ -158,12 +158,6 @@ public class WindowsManager : Singleton<WindowsManager>
 		return windows;
 	}
 
-	// The displays that have a stack
-	public IEnumerable<int> Displays
-	{
-		get { return new List<int>(m_Displays.Keys); }
-	}
-
 	private List<WindowEntry> GetStack(int _DisplayIndex)
 	{
 		List<WindowEntry> stack;

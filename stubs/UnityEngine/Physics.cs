@@ -188,6 +188,7 @@ namespace UnityEngine
 			}
 
 			HashSet<Pair> touching = new HashSet<Pair>();
+			List<KeyValuePair<Rigidbody, Vector3>> pushes = new List<KeyValuePair<Rigidbody, Vector3>>();
 			List<Message> messages = new List<Message>();
 			for (int i = 0; i < live.Count; i++)
 			{
@@ -207,6 +208,7 @@ namespace UnityEngine
 						if (begins) messages.Add(new Message("OnTriggerEnter", receiver, o));
 						continue;
 					}
+					if (owners[j] == null) pushes.Add(new KeyValuePair<Rigidbody, Vector3>(rb, PushOut(boxes[i], boxes[j], rb.transform.position - rb.m_LastPosition)));
 					Vector3 point = boxes[j].ClosestPoint(boxes[i].center);
 					ContactPoint contact = new ContactPoint();
 					contact.point = point;
@@ -225,6 +227,35 @@ namespace UnityEngine
 				if (m.receiver == null || !m.receiver.activeInHierarchy) continue;
 				m.receiver.SendMessage(m.name, m.arg);
 			}
+
+			// 4. A body does not stay inside a solid collider that has no body: push it out sideways.
+			foreach (KeyValuePair<Rigidbody, Vector3> push in pushes)
+				if (push.Key != null) push.Key.transform.position = push.Key.transform.position + push.Value;
+			foreach (Rigidbody rb in bodies)
+				if (!pushes.Exists(p => p.Key == rb)) rb.m_LastPosition = rb.transform.position;
+		}
+
+		// The shortest move along the static box's horizontal axes that takes the body's box out of it, to the side
+		// where the body was when it last touched no solid (a fast body may have passed the middle of a thin wall).
+		static Vector3 PushOut(Box body, Box solid, Vector3 moved)
+		{
+			Vector3 d = body.center - solid.center;
+			Vector3 best = Vector3.zero;
+			float bestDepth = float.MaxValue;
+			for (int k = 0; k <= 2; k += 2)
+			{
+				Vector3 n = solid.Axis(k);
+				float reach = Box.Get(solid.half, k);
+				for (int i = 0; i < 3; i++) reach += Box.Get(body.half, i) * Math.Abs(Vector3.Dot(body.Axis(i), n));
+				float along = Vector3.Dot(d, n);
+				float depth = reach - Math.Abs(along);
+				if (depth >= bestDepth) continue;
+				float before = along - Vector3.Dot(moved, n);
+				float side = Math.Abs(before) >= reach - 1e-3f ? Math.Sign(before) : (along >= 0f ? 1f : -1f);
+				bestDepth = depth;
+				best = n * (side * reach - along);
+			}
+			return best;
 		}
 
 		struct Message

@@ -16,6 +16,8 @@ namespace UnityEngine
 		public float drag = 5f;
 
 		Vector3 m_Velocity;
+		// where the body last touched no solid, to push it back out the side it came in
+		[System.NonSerialized] internal Vector3 m_LastPosition;
 
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
