@@ -275,9 +275,9 @@ public static partial class Scenes
 
 		GameObject charge = JoustingCharge();
 		Host.RegisterPrefab("Interactive/Player/PlayerCharacter", PlayerCharacter(charge));
-		s_Ogre = Ogre("Ogre", EnemyController.Types.NormalOgre, 6, 3, 0);
-		s_Giant = Ogre("GiantOgre", EnemyController.Types.GiantOgre, 10, 4, 1);
-		s_Boss = Ogre("BossOgre", EnemyController.Types.GiantOgre, 12, 4, 1);
+		s_Ogre = Ogre("Ogre", EnemyController.Types.NormalOgre, 6, 2, 0);
+		s_Giant = Ogre("GiantOgre", EnemyController.Types.GiantOgre, 8, 3, 1);
+		s_Boss = Ogre("BossOgre", EnemyController.Types.GiantOgre, 8, 3, 0);
 		s_Knight = EnemyKnight(charge);
 	}
 
@@ -392,7 +392,7 @@ public static partial class Scenes
 	static GameObject PlayerCharacter(GameObject charge)
 	{
 		GameObject go = Go("PlayerCharacter");
-		Box(go, Player, new Vector3(0f, 1.1f, 0f), new Vector3(1f, 2f, 1f));
+		Box(go, Player, new Vector3(0f, 0.9f, 0f), new Vector3(1f, 1.6f, 1.6f));
 		go.AddComponent<Rigidbody>();
 		PlayerController p = go.AddComponent<PlayerController>();
 		p.m_MaxHP = 10;

@@ -58,7 +58,24 @@ public class Game
 		return Mathf.Abs(p.x - x) < 0.6f && Mathf.Abs(p.z - z) < 0.6f;
 	}
 
-	Room RoomAt(Vector3 p) { return Builder.m_RoomRef[(int)(p.x / Builder.mRoomSize)][(int)(p.z / Builder.mRoomSize)]; }
+	// Touches the thing where it stands now; an enemy at its chest, 1.2 up, where the camera's ray meets the floor behind it.
+	public void Click(Component c)
+	{
+		Vector3 p = c.transform.position;
+		if (c is MovingObject) p += new Vector3(0.66f, 0f, 0.66f);
+		Session.Execute("click " + At(p));
+	}
+
+	// Strikes the enemy with the sword until it dies (or the player does).
+	public bool Kill(MovingObject enemy)
+	{
+		for (int i = 0; i < 40 && enemy.m_HP > 0f && !Player.m_IsDead; i++) { Click(enemy); Session.Execute("wait 0.7"); }
+		return enemy.m_HP <= 0f;
+	}
+
+	public float RoomOf(Component c) { return RoomAt(c.transform.position).m_Index; }
+
+	public Room RoomAt(Vector3 p) { return Builder.m_RoomRef[(int)(p.x / Builder.mRoomSize)][(int)(p.z / Builder.mRoomSize)]; }
 	Vector3 Center(Room r) { return new Vector3((r.m_PositionX + 0.5f) * Builder.mRoomSize, 0f, (r.m_PositionY + 0.5f) * Builder.mRoomSize); }
 
 	// Walks the player room by room to the room of that index, on the lanes 1.5 off the rooms' centre lines, which the
