@@ -392,7 +392,7 @@ public static partial class Scenes
 	static GameObject PlayerCharacter(GameObject charge)
 	{
 		GameObject go = Go("PlayerCharacter");
-		Box(go, Player, new Vector3(0f, 0.9f, 0f), new Vector3(1f, 1.6f, 1.6f));
+		Box(go, Player, new Vector3(0f, 0.8f, 0f), new Vector3(1f, 1.4f, 1.6f));
 		go.AddComponent<Rigidbody>();
 		PlayerController p = go.AddComponent<PlayerController>();
 		p.m_MaxHP = 10;
@@ -429,7 +429,7 @@ public static partial class Scenes
 		e.m_MaxHP = hp;
 		e.m_AttackPower = attack;
 		e.m_Defense = defense;
-		e.m_DetectRange = 6f;
+		e.m_DetectRange = 8f;
 		e.m_AttackRange = 2.2f;
 		e.m_StartFreeroamRange = 12f;
 		e.m_FreeroamWanted = 1.5f;

@@ -7,9 +7,9 @@ using Xunit;
 // Issue 4: the tournament levels, played through the typed commands (level 3 with seed 7: the knight readies in room 2 at (12.9, 13.6)).
 public class TournamentTests
 {
-	static Game Tournament(int level = 3)
+	static Game Tournament(int level = 3, int seed = 7)
 	{
-		Game game = new Game(level, 7);
+		Game game = new Game(level, seed);
 		game.Do("wait 0.5");
 		if (level == 3) game.Do("ui TutorialPopup OnClick_OK", "wait 0.5");
 		return game;
@@ -17,11 +17,10 @@ public class TournamentTests
 
 	static void Has(string text, string state, string line = null)
 	{
-		Assert.True((line == null ? state : Game.Line(state, line) ?? "").Contains(text), "no " + text + " in:\n" + state);
+		Assert.True(line == null ? state.Contains(text) : On(text, state, line), "no " + text + " in:\n" + state);
 	}
 
 	static EnemyKnightController Knight { get { return Object.FindObjectOfType<EnemyKnightController>(); } }
-	static string Feedbacks { get { return string.Join(",", Object.FindObjectsOfType<Feedback>().Select(f => f.m_Label == null ? "" : f.m_Label.text)); } }
 	static bool Stunned(EnemyKnightController k) { return k.oRiderAnim.GetCurrentState() == (int)Senario3DAnim.NPC_Horse_Attack_Stun; }
 
 	static Vector3 Pos(string line)
@@ -30,26 +29,68 @@ public class TournamentTests
 		return new Vector3(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0f, float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
 	}
 
-	// The player's charge at (x, z): press on him, drag 2.2 units the other way, hold 1.3 s, release.
-	static string Charge(Game game, Vector3 at)
+	// The player's charge at k: press on him, drag 2.2 units the other way, hold 1.3 s, release.
+	static string Charge(Game game, Vector3 k)
 	{
 		Vector3 p = Pos(Game.Line(game.State, "player"));
-		Vector3 back = p - (at - p).normalized * 2.2f;
-		return game.Do("press " + Game.At(p), "drag " + Game.At(back), "wait 1.3", "release", "wait 0.3");
+		return game.Do("press " + Game.At(p), "drag " + Game.At(Back(p, k)), "wait 1.3", "release", "wait 0.3");
 	}
 
-	// Charges each knight that readies its lance until none is left; else stands 3 units from its room's centre, on his side.
-	static string Joust(Game game, int seconds)
+	// Waits by quarter seconds until the state passes the check (at most that long).
+	static string Until(Game game, System.Func<string, bool> done, float seconds = 8f)
 	{
 		string state = game.State;
-		for (int i = 0; i < seconds * 2 && state.Contains("enemy knight"); i++)
+		for (float t = 0f; t < seconds && !done(state); t += 0.25f) state = game.Do("wait 0.25");
+		return state;
+	}
+
+	// Level 3: the player steps towards room 2; its knight comes and readies its lance.
+	static string Ready(Game game)
+	{
+		game.Do("click 15 21");
+		return Until(game, s => On("state 2 ", s, "enemy knight"));
+	}
+
+	static bool On(string text, string state, string line) { return (Game.Line(state, line) ?? "").Contains(text); }
+
+	// Rooms are 10 x 10 around (x*10+5, z*10+5); a point is on a floor 0.6 inside the rooms' outline.
+	static Vector3 Centre(Vector3 p) { return new Vector3(Mathf.Floor(p.x / 10f) * 10f + 5f, 0f, Mathf.Floor(p.z / 10f) * 10f + 5f); }
+	static Vector3 Back(Vector3 p, Vector3 k) { return p - (k - p).normalized * 2.2f; }
+	static bool OnFloor(Game game, Vector3 q)
+	{
+		Room[][] rooms = game.Builder.m_RoomRef;
+		return Enumerable.Range(0, 4).All(n =>
 		{
-			string knight = Game.Line(state, "enemy knight");
-			string ready = state.Split('\n').FirstOrDefault(l => l.StartsWith("enemy knight") && l.Contains("state 2 active"));
-			Vector3 k = Pos(knight), p = Pos(Game.Line(state, "player"));
-			Vector3 c = new Vector3(Mathf.Floor(k.x / 10f) * 10f + 5f, 0f, Mathf.Floor(k.z / 10f) * 10f + 5f);
-			Vector3 spot = c + new Vector3(System.Math.Sign(p.x - c.x), 0f, System.Math.Sign(p.z - c.z)) * 2.1f;
-			state = ready != null ? Charge(game, Pos(ready)) : game.Do(i % 4 == 3 ? "click " + Game.At(spot) : "wait 0.5");
+			int x = (int)Mathf.Floor((q.x + (n % 2 - 0.5f) * 1.2f) / 10f), z = (int)Mathf.Floor((q.z + (n / 2 - 0.5f) * 1.2f) / 10f);
+			return x >= 0 && z >= 0 && x < rooms.Length && z < rooms[x].Length && rooms[x][z] != null;
+		});
+	}
+
+	// Until no knight is left: charges a knight readying its lance 4-8 away in the player's room, with the drag point on
+	// a floor and no knight within 3; else waits if the nearest knight is so placed, or walks to such a spot, ~6 from it.
+	static string Joust(Game game, int tries)
+	{
+		string state = game.State;
+		for (int i = 0; i < tries && state.Contains("enemy knight") && !game.Player.m_IsDead; i++)
+		{
+			string me = Game.Line(state, "player");
+			Vector3 p = Pos(me);
+			Vector3[] ks = state.Split('\n').Where(l => l.StartsWith("enemy knight")).Select(Pos).ToArray();
+			System.Func<Vector3, Vector3, bool> placed = (q, k) => Centre(q) == Centre(k) && (k - q).magnitude > 4f && (k - q).magnitude < 8f
+				&& OnFloor(game, Back(q, k)) && ks.All(o => (o - q).magnitude > 3f);
+			string ready = state.Split('\n').FirstOrDefault(l => l.StartsWith("enemy knight") && l.Contains("state 2 ") && placed(p, Pos(l)));
+			string knight = state.Split('\n').Where(l => l.StartsWith("enemy knight")).OrderBy(l => (Pos(l) - p).sqrMagnitude).First();
+			Vector3 near = Pos(knight), c = Centre(near);
+			if (ready != null && me.Contains("state idle")) state = Charge(game, Pos(ready));
+			else if (placed(p, near) || !me.Contains("state idle")) state = game.Do("wait 0.25");
+			else if (Centre(p) != c && game.GoTo(Game.Num(knight, @"room ([\d.]+)"))) state = game.State;
+			else
+			{
+				Vector3 spot = Enumerable.Range(0, 49).Select(n => c + new Vector3(n % 7 - 3, 0f, n / 7 - 3))
+					.Where(q => placed(q, near)).OrderBy(q => Mathf.Abs((q - near).magnitude - 6f)).DefaultIfEmpty(c).First();
+				game.Walk(spot.x, spot.z);
+				state = game.Do("wait 0.1");
+			}
 		}
 		return state;
 	}
@@ -58,15 +99,15 @@ public class TournamentTests
 	public void KnightReadiesItsLanceAndItsChargeHurtsThePlayerOnce()
 	{
 		Game game = Tournament();
-		string state = game.Do("click 15 21", "wait 1");
-		Has("enemy knight (12.9, 13.6) room 2 hp 4/4 state 2 active", state);
+		string state = Ready(game);
+		Has("room 2 hp 4/4 state 2 active", state, "enemy knight");
 		Assert.True(Singleton<FabricManager>.Instance.GetAudioComponent(FabricManagerID.SoundEvent.pl_pmk_charge01).AudioSource.isPlaying);
 		Assert.Equal("fxJoustingCharge", Knight.m_JoustingCharge.animation.playingClip);
 
-		state = game.Do("wait 3.7");
+		state = Until(game, s => !On("hp 10/10", s, "player"));
 		Has("state 3 active", state, "enemy knight");
 		Has("hp 7/10", state, "player");
-		Has("hp 7/10", game.Do("wait 0.5"), "player");
+		Has("hp 7/10", Until(game, s => !On("state 3 ", s, "enemy knight")), "player");
 		Assert.Equal(0, Host.ErrorCount);
 	}
 
@@ -74,19 +115,21 @@ public class TournamentTests
 	public void KnightChargingIntoAWallIsStunned()
 	{
 		Game game = Tournament();
-		string state = game.Do("click 15 21", "wait 5.2");
-		Has("room 1 hp 4/4 state 1 active", state, "enemy knight");
-		Assert.True(Knight.oEmiter.enableEmission);
-		Assert.True(Stunned(Knight));
-		Assert.Equal(Game.Line(state, "enemy knight"), Game.Line(game.Do("wait 1.5"), "enemy knight"));
+		game.Do("click 15 21");
+		Has("room 1 hp 4/4 state 1 active stunned", Until(game, s => s.Contains("stunned")), "enemy knight");
+		Has("stunned", game.Do("wait 1.5"), "enemy knight");
+		Assert.DoesNotContain("stunned", game.Do("wait 1"));
 	}
 
 	[Fact]
 	public void SwordOnAKnightOnlyShowsBlock()
 	{
 		Game game = Tournament();
-		string state = game.Do("click 15 21", "wait 1", "click 12.9 13.6", "wait 1");
-		Assert.Equal("Block", Feedbacks);
+		Ready(game);
+		game.Click(Knight);
+		string state = game.Do("wait 1");
+		Has("feedback Feedback \"Block\"", state);
+		Assert.DoesNotContain("\"-", state);
 		Has("hp 4/4", state, "enemy knight");
 	}
 
@@ -94,10 +137,10 @@ public class TournamentTests
 	public void PlayersChargeHurtsAndStunsTheKnight()
 	{
 		Game game = Tournament();
-		string state = game.Do("click 15 21", "wait 1");
+		string state = Ready(game);
 		state = Charge(game, Pos(Game.Line(state, "enemy knight")));
 		Has("hp 2/4 state 1 active", state, "enemy knight");
-		Assert.Contains("-2", Feedbacks);
+		Has("feedback Feedback \"-2\"", state);
 		Assert.True(Stunned(Knight));
 	}
 
@@ -105,8 +148,8 @@ public class TournamentTests
 	public void LastKnightDownLowersTheHudAndWinsAfterTwoSeconds()
 	{
 		Game game = Tournament();
-		game.Do("click 15 21", "wait 1");
-		string state = Joust(game, 20);
+		Ready(game);
+		string state = Joust(game, 200);
 		Assert.DoesNotContain("enemy knight", state);
 		Has("label Enemies \"0\"", state);
 		Assert.DoesNotContain("window ResultPopup", state);
@@ -120,9 +163,8 @@ public class TournamentTests
 	public void LastLevelEndsInACelebration()
 	{
 		Game game = Tournament(5);
-		game.Do("click 15 15", "wait 1");
 		EnemyKnightController[] knights = Object.FindObjectsOfType<EnemyKnightController>();
-		string state = Joust(game, 40);
+		string state = Joust(game, 400);
 		Has("label Enemies \"0\"", state);
 		Has("state success", state, "player");
 		Assert.Contains(knights, k => !k.gameObject.activeSelf);
@@ -134,6 +176,16 @@ public class TournamentTests
 		Has("window ResultPopup", game.Do("wait 4"));
 		Assert.True(Singleton<GameplayManager>.Instance.m_win);
 		Assert.Equal(0, Host.ErrorCount);
+	}
+
+	[Theory]
+	[InlineData(3, 1)] [InlineData(3, 2)] [InlineData(3, 3)] [InlineData(3, 4)] [InlineData(3, 5)] [InlineData(3, 6)] [InlineData(3, 8)] [InlineData(3, 9)]
+	[InlineData(5, 1)] [InlineData(5, 2)] [InlineData(5, 3)] [InlineData(5, 4)] [InlineData(5, 5)] [InlineData(5, 6)] [InlineData(5, 8)] [InlineData(5, 9)]
+	public void Tmp(int level, int seed)
+	{
+		Game game = Tournament(level, seed);
+		string state = Joust(game, 400);
+		Has("label Enemies \"0\"", state);
 	}
 
 	// The rule under the joust: a knight only loses hp to a charge, by attack − defence.

@@ -235,14 +235,15 @@ namespace UnityEngine
 				if (!pushes.Exists(p => p.Key == rb)) rb.m_LastPosition = rb.transform.position;
 		}
 
-		// The shortest move along the static box's horizontal axes that takes the body's box out of it, to the side
-		// where the body was when it last touched no solid (a fast body may have passed the middle of a thin wall).
+		// The shortest move along the static box's axes that takes the body's box out of it, to the side where the body
+		// was when it last touched no solid (a fast body may have passed the middle of a thin wall). A body resting on
+		// or sunk a little into a floor is shortest out upwards: it is left where it is.
 		static Vector3 PushOut(Box body, Box solid, Vector3 moved)
 		{
 			Vector3 d = body.center - solid.center;
 			Vector3 best = Vector3.zero;
 			float bestDepth = float.MaxValue;
-			for (int k = 0; k <= 2; k += 2)
+			for (int k = 0; k < 3; k++)
 			{
 				Vector3 n = solid.Axis(k);
 				float reach = Box.Get(solid.half, k);
@@ -253,7 +254,7 @@ namespace UnityEngine
 				float before = along - Vector3.Dot(moved, n);
 				float side = Math.Abs(before) >= reach - 1e-3f ? Math.Sign(before) : (along >= 0f ? 1f : -1f);
 				bestDepth = depth;
-				best = n * (side * reach - along);
+				best = k == 1 ? Vector3.zero : n * (side * reach - along);
 			}
 			return best;
 		}
