@@ -39,34 +39,13 @@ public class FabricManager : Singleton<FabricManager>
 		get { return m_CurrentMusic; }
 	}
 
-	public bool IsMusicPlaying
-	{
-		get
-		{
-			if (m_CurrentMusic == FabricManagerID.SoundEvent.NONE)
-				return false;
-			AudioComponent component = GetAudioComponent(m_CurrentMusic);
-			return component != null && component.AudioSource.isPlaying;
-		}
-	}
-
-	public bool MusicLowPass
-	{
-		get { return m_MusicLowPass; }
-	}
-
-	public bool IsMuted(SoundType _Type)
-	{
-		return m_TypeMute[(int)_Type];
-	}
-
 	public float GetVolume(SoundType _Type)
 	{
 		return m_TypeVolume[(int)_Type];
 	}
 
 	// mus_ events are music, UI_ events are interface sounds, the others are sfx
-	public static SoundType GetSoundType(FabricManagerID.SoundEvent _Event)
+	private static SoundType GetSoundType(FabricManagerID.SoundEvent _Event)
 	{
 		string name = _Event.ToString();
 		if (name.StartsWith("mus_"))

@@ -5,11 +5,6 @@ public class FaceCamera : MonoBehaviour
 {
 	public void LookAtCamera()
 	{
-		CameraController oCamera = CameraController.Instance;
-		if (oCamera != null)
-		{
-			Transform camTransform = oCamera._transform != null ? oCamera._transform : oCamera.transform;
-			transform.rotation = camTransform.rotation;
-		}
+		transform.rotation = CameraController.Instance._transform.rotation;
 	}
 }

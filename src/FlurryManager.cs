@@ -21,11 +21,6 @@ public class FlurryManager : Singleton<FlurryManager>
 
 	public void LogEvent(string _EventName, string[] _Parameters)
 	{
-		if (_Parameters == null || _Parameters.Length == 0)
-		{
-			LogEvent(_EventName);
-			return;
-		}
-		Debug.Log("Flurry: " + _EventName + " (" + string.Join(", ", _Parameters) + ")");
+		Debug.Log("Flurry: " + _EventName + " " + string.Join(", ", _Parameters));
 	}
 }

@@ -19,10 +19,7 @@ public class HudWindow : Window
 
 		SetGold();
 		SetKey(0);
-		if (Singleton<LevelBuilder>.Instance != null && Singleton<LevelBuilder>.Instance.m_EnemyRef != null)
-		{
-			SetEnemyCount(Singleton<LevelBuilder>.Instance.m_EnemyRef.Count);
-		}
+		SetEnemyCount(Singleton<LevelBuilder>.Instance.m_EnemyRef.Count);
 	}
 
 	public void SetGold()

@@ -11,9 +11,6 @@ public class LocalizationManager : Singleton<LocalizationManager>
 	// The text of the key, or the key itself when it is unknown
 	public string GetString(string _Key)
 	{
-		if (_Key == null)
-			return string.Empty;
-
 		if (m_Strings == null)
 			LoadStrings();
 
@@ -30,12 +27,6 @@ public class LocalizationManager : Singleton<LocalizationManager>
 		m_Strings = new Dictionary<string, string>();
 
 		TextAsset asset = Resources.Load(STRINGS_FILE) as TextAsset;
-		if (asset == null)
-		{
-			Debug.LogError("LocalizationManager: no " + STRINGS_FILE + " file");
-			return;
-		}
-
 		string[] lines = asset.text.Split('\n');
 		for (int i = 0; i < lines.Length; i++)
 		{

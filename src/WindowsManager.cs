@@ -34,23 +34,10 @@ public class WindowsManager : Singleton<WindowsManager>
 	// Make the window from the prefab at group/id and put it on top of its display
 	public uint PushWindow(WindowID.ID _ID, int _Param, WindowCallback _Callback, string _Group = "Windows", int _DisplayIndex = 0)
 	{
-		GameObject prefab = Resources.Load(_Group + "/" + _ID.ToString()) as GameObject;
-		if (prefab == null)
-		{
-			Debug.LogError("WindowsManager: no window at " + _Group + "/" + _ID);
-			return 0;
-		}
-
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(Resources.Load(_Group + "/" + _ID.ToString())) as GameObject;
 		go.transform.parent = transform;
 
 		Window window = go.GetComponent<Window>();
-		if (window == null)
-		{
-			Debug.LogError("WindowsManager: " + _Group + "/" + _ID + " has no Window");
-			Destroy(go);
-			return 0;
-		}
 		window.m_WindowID = _ID;
 		window.SetDisplayIndex(_DisplayIndex);
 

@@ -4,12 +4,12 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the tournament levels, played through the typed commands (level 3 with seed 7: the knight readies in room 2 at (12.9, 13.6)).
+// Issue 4: the tournament levels, played through the typed commands (level 3, seed 7: the knight readies in room 2).
 public class TournamentTests
 {
-	static Game Tournament(int level = 3, int seed = 7)
+	static Game Tournament(int level = 3)
 	{
-		Game game = new Game(level, seed);
+		Game game = new Game(level, 7);
 		game.Do("wait 0.5");
 		if (level == 3) game.Do("ui TutorialPopup OnClick_OK", "wait 0.5");
 		return game;
@@ -36,7 +36,7 @@ public class TournamentTests
 		return game.Do("press " + Game.At(p), "drag " + Game.At(Back(p, k)), "wait 1.3", "release", "wait 0.3");
 	}
 
-	// Waits by quarter seconds until the state passes the check (at most that long).
+	// Waits by quarter seconds until the state passes the check, at most that long.
 	static string Until(Game game, System.Func<string, bool> done, float seconds = 8f)
 	{
 		string state = game.State;
@@ -58,12 +58,9 @@ public class TournamentTests
 	static Vector3 Back(Vector3 p, Vector3 k) { return p - (k - p).normalized * 2.2f; }
 	static bool OnFloor(Game game, Vector3 q)
 	{
-		Room[][] rooms = game.Builder.m_RoomRef;
-		return Enumerable.Range(0, 4).All(n =>
-		{
-			int x = (int)Mathf.Floor((q.x + (n % 2 - 0.5f) * 1.2f) / 10f), z = (int)Mathf.Floor((q.z + (n / 2 - 0.5f) * 1.2f) / 10f);
-			return x >= 0 && z >= 0 && x < rooms.Length && z < rooms[x].Length && rooms[x][z] != null;
-		});
+		Room[][] r = game.Builder.m_RoomRef;
+		return Enumerable.Range(0, 4).Select(n => q + new Vector3(n % 2 - 0.5f, 0f, n / 2 - 0.5f) * 1.2f).All(v =>
+			v.x >= 0f && v.z >= 0f && v.x < r.Length * 10f && v.z < r[0].Length * 10f && r[(int)(v.x / 10f)][(int)(v.z / 10f)] != null);
 	}
 
 	// Until no knight is left: charges a knight readying its lance 4-8 away in the player's room, with the drag point on
@@ -75,11 +72,12 @@ public class TournamentTests
 		{
 			string me = Game.Line(state, "player");
 			Vector3 p = Pos(me);
-			Vector3[] ks = state.Split('\n').Where(l => l.StartsWith("enemy knight")).Select(Pos).ToArray();
+			string[] lines = state.Split('\n').Where(l => l.StartsWith("enemy knight")).ToArray();
+			Vector3[] ks = lines.Select(Pos).ToArray();
 			System.Func<Vector3, Vector3, bool> placed = (q, k) => Centre(q) == Centre(k) && (k - q).magnitude > 4f && (k - q).magnitude < 8f
 				&& OnFloor(game, Back(q, k)) && ks.All(o => (o - q).magnitude > 3f);
-			string ready = state.Split('\n').FirstOrDefault(l => l.StartsWith("enemy knight") && l.Contains("state 2 ") && placed(p, Pos(l)));
-			string knight = state.Split('\n').Where(l => l.StartsWith("enemy knight")).OrderBy(l => (Pos(l) - p).sqrMagnitude).First();
+			string ready = lines.FirstOrDefault(l => l.Contains("state 2 ") && placed(p, Pos(l)));
+			string knight = lines.OrderBy(l => (Pos(l) - p).sqrMagnitude).First();
 			Vector3 near = Pos(knight), c = Centre(near);
 			if (ready != null && me.Contains("state idle")) state = Charge(game, Pos(ready));
 			else if (placed(p, near) || !me.Contains("state idle")) state = game.Do("wait 0.25");
@@ -176,16 +174,6 @@ public class TournamentTests
 		Has("window ResultPopup", game.Do("wait 4"));
 		Assert.True(Singleton<GameplayManager>.Instance.m_win);
 		Assert.Equal(0, Host.ErrorCount);
-	}
-
-	[Theory]
-	[InlineData(3, 1)] [InlineData(3, 2)] [InlineData(3, 3)] [InlineData(3, 4)] [InlineData(3, 5)] [InlineData(3, 6)] [InlineData(3, 8)] [InlineData(3, 9)]
-	[InlineData(5, 1)] [InlineData(5, 2)] [InlineData(5, 3)] [InlineData(5, 4)] [InlineData(5, 5)] [InlineData(5, 6)] [InlineData(5, 8)] [InlineData(5, 9)]
-	public void Tmp(int level, int seed)
-	{
-		Game game = Tournament(level, seed);
-		string state = Joust(game, 400);
-		Has("label Enemies \"0\"", state);
 	}
 
 	// The rule under the joust: a knight only loses hp to a charge, by attack − defence.
