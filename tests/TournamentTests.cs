@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -21,13 +19,8 @@ public class TournamentTests
 	}
 
 	static EnemyKnightController Knight { get { return Object.FindObjectOfType<EnemyKnightController>(); } }
-	static bool Stunned(EnemyKnightController k) { return k.oRiderAnim.GetCurrentState() == (int)Senario3DAnim.NPC_Horse_Attack_Stun; }
 
-	static Vector3 Pos(string line)
-	{
-		Match m = Regex.Match(line, @"\((-?[\d.]+), (-?[\d.]+)\)");
-		return new Vector3(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), 0f, float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
-	}
+	static Vector3 Pos(string line) { return new Vector3(Game.Num(line, @"\((-?[\d.]+),"), 0f, Game.Num(line, @"\(-?[\d.]+, (-?[\d.]+)\)")); }
 
 	// The player's charge at k: press on him, drag 2.2 units the other way, hold 1.3 s, release.
 	static string Charge(Game game, Vector3 k)
@@ -63,8 +56,8 @@ public class TournamentTests
 			v.x >= 0f && v.z >= 0f && v.x < r.Length * 10f && v.z < r[0].Length * 10f && r[(int)(v.x / 10f)][(int)(v.z / 10f)] != null);
 	}
 
-	// Until no knight is left: charges a knight readying its lance 4-8 away in the player's room, with the drag point on
-	// a floor and no knight within 3; else waits if the nearest knight is so placed, or walks to such a spot, ~6 from it.
+	// Until no knight is left: charges a knight readying its lance 4-8 away in his room, the drag point on a floor, no
+	// knight within 3; else waits if the nearest knight is so placed, or goes to its room, to such a spot ~6 from it.
 	static string Joust(Game game, int tries)
 	{
 		string state = game.State;
@@ -139,7 +132,7 @@ public class TournamentTests
 		state = Charge(game, Pos(Game.Line(state, "enemy knight")));
 		Has("hp 2/4 state 1 active", state, "enemy knight");
 		Has("feedback Feedback \"-2\"", state);
-		Assert.True(Stunned(Knight));
+		Assert.Equal((int)Senario3DAnim.NPC_Horse_Attack_Stun, Knight.oRiderAnim.GetCurrentState());
 	}
 
 	[Fact]
@@ -169,7 +162,8 @@ public class TournamentTests
 		Vector3 end = game.Player.m_EndCamSequence.transform.position;
 		state = game.Do("wait 3");
 		Assert.DoesNotContain("window ResultPopup", state);
-		Assert.True(Mathf.Abs(Game.Num(state, @"camera \((-?[\d.]+),") - end.x) < 1f && Mathf.Abs(Game.Num(state, @"camera \(-?[\d.]+, (-?[\d.]+)\)") - end.z) < 1f, state);
+		Vector3 cam = Pos(Game.Line(state, "camera"));
+		Assert.True(Mathf.Abs(cam.x - end.x) < 1f && Mathf.Abs(cam.z - end.z) < 1f, state);
 		Assert.True(Game.Num(state, @"height ([\d.]+)") < 6f, state);
 		Has("window ResultPopup", game.Do("wait 4"));
 		Assert.True(Singleton<GameplayManager>.Instance.m_win);
