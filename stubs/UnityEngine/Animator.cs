@@ -24,7 +24,7 @@ namespace UnityEngine
 		[SerializeField] int m_DefaultState;
 
 		// Runtime state, made fresh in each copy.
-		[NonSerialized] bool m_Started;
+		[NonSerialized] bool m_Played;
 		[NonSerialized] int m_State;
 		[NonSerialized] float m_Time;	// time in the state, already multiplied by speed
 		[NonSerialized] float m_Speed = 1f;
@@ -59,14 +59,14 @@ namespace UnityEngine
 		// Switches to the state from its start (also when it is the current state).
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
 		{
-			m_Started = true;
+			m_Played = true;
 			m_State = stateNameHash;
 			m_Time = normalizedTime * StateLengthOf(stateNameHash);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			int state = m_Started ? m_State : m_DefaultState;
+			int state = m_Played ? m_State : m_DefaultState;
 			return new AnimatorStateInfo { nameHash = state, normalizedTime = m_Time / StateLengthOf(state) };
 		}
 

@@ -346,7 +346,7 @@ namespace UnityEngine
 				copy = dst;
 				return true;
 			}
-			if (type.IsSerializable && type.Assembly != typeof(object).Assembly)
+			if (type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
 			{
 				copy = Activator.CreateInstance(type, true);
 				CopyFields(value, copy, type, typeof(object), remap);
