@@ -10,7 +10,7 @@ public static partial class Scenes
 		go.AddComponent<Rigidbody>();
 		EnemyKnightController e = go.AddComponent<EnemyKnightController>();
 		e.m_MaxHP = 4;
-		e.m_AttackPower = 3;
+		e.m_AttackPower = 2;
 		e.m_FreeroamWanted = 2f;
 		e.m_AttackWanted = 4f;
 		e.m_ChargeWanted = 20f;

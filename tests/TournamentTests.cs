@@ -97,8 +97,8 @@ public class TournamentTests
 
 		state = Until(game, s => !On("hp 10/10", s, "player"));
 		Has("state 3 active", state, "enemy knight");
-		Has("hp 7/10", state, "player");
-		Has("hp 7/10", Until(game, s => !On("state 3 ", s, "enemy knight")), "player");
+		Has("hp 8/10", state, "player");
+		Has("hp 8/10", Until(game, s => !On("state 3 ", s, "enemy knight")), "player");
 		Assert.Equal(0, Host.ErrorCount);
 	}
 

@@ -236,8 +236,8 @@ namespace UnityEngine
 		}
 
 		// The shortest move along the static box's axes that takes the body's box out of it, to the side where the body
-		// was when it last touched no solid (a fast body may have passed the middle of a thin wall). A body resting on
-		// or sunk a little into a floor is shortest out upwards: it is left where it is.
+		// was when it last touched no solid (a fast body may have passed the middle of a thin wall). A body standing on
+		// the solid (its centre above the solid's top) and shortest out upwards is left where it is.
 		static Vector3 PushOut(Box body, Box solid, Vector3 moved)
 		{
 			Vector3 d = body.center - solid.center;
@@ -245,6 +245,7 @@ namespace UnityEngine
 			float bestDepth = float.MaxValue;
 			for (int k = 0; k < 3; k++)
 			{
+				if (k == 1 && Vector3.Dot(d, solid.axis1) < solid.half.y) continue;
 				Vector3 n = solid.Axis(k);
 				float reach = Box.Get(solid.half, k);
 				for (int i = 0; i < 3; i++) reach += Box.Get(body.half, i) * Math.Abs(Vector3.Dot(body.Axis(i), n));

@@ -38,6 +38,8 @@ namespace UnityEngine
 		internal void Integrate(float dt)
 		{
 			if (m_Velocity.sqrMagnitude == 0f) return;
+			// no gravity here: the bodies keep to the ground they stand on
+			m_Velocity.y = 0f;
 			transform.position = transform.position + m_Velocity * dt;
 			m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
 			if (m_Velocity.sqrMagnitude < 1e-6f) m_Velocity = Vector3.zero;
