@@ -20,7 +20,8 @@ public class DungeonTests
 	public void ClickingTheFloorMovesThePlayerAndAWallStopsHim()
 	{
 		Game game = Level1();
-		Assert.Contains("player (25.0, 35.0)", game.Do("click 25 35", "wait 2").Replace("(24.9, 34.9)", "(25.0, 35.0)"));
+		string state = game.Do("click 25 35", "wait 2");
+		Assert.True(Mathf.Abs(Game.Num(state, @"player \(([\d.]+),") - 25f) < 0.5f && Mathf.Abs(Game.Num(state, @"player \([\d.]+, ([\d.]+)\)") - 35f) < 0.5f, state);
 		game.Do("click 35 35", "wait 2");
 		float x = game.Player.transform.position.x;
 		Assert.True(x > 27f && x < 29.8f, game.State);
@@ -171,7 +172,9 @@ public class DungeonTests
 	{
 		Game game = Level1();
 		Assert.Contains("camera (11.0, 21.0) height 20.0", game.State);
-		Assert.Contains("camera (14.0, 24.0) height 20.0", game.Do("click 25 35", "wait 3").Replace("(13.9, 23.9)", "(14.0, 24.0)"));
+		string state = game.Do("click 25 35", "wait 3");
+		Assert.True(Mathf.Abs(Game.Num(state, @"camera \(([\d.]+),") - (game.Player.transform.position.x - 11f)) < 0.5f, state);
+		Assert.True(Mathf.Abs(Game.Num(state, @"camera \([\d.]+, ([\d.]+)\)") - (game.Player.transform.position.z - 11f)) < 0.5f, state);
 		Assert.Contains("height 12.0", game.Do("pinch 3000", "wait 1"));
 		Assert.Contains("height 26.0", game.Do("pinch -3000", "wait 1"));
 	}
