@@ -86,11 +86,6 @@ namespace UnityEngine
 			get { return isPlaying ? m_Playing.name : null; }
 		}
 
-		public bool IsPlaying(string name)
-		{
-			return isPlaying && m_Playing.name == name;
-		}
-
 		public bool Play()
 		{
 			return Play(m_DefaultClip ?? "");

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and AnimatorStateInfo: only the members the game calls, plus host setters.
+// Stand-in for Unity's Animator and AnimatorStateInfo: only the members the game calls, plus the host's default state; every state lasts 1 s.
 using System;
 using System.Collections.Generic;
 
@@ -12,36 +12,15 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		// Serialized so that Instantiate copies them.
-		[Serializable]
-		class StateLength
-		{
-			public int hash;
-			public float seconds;
-		}
-
-		[SerializeField] List<StateLength> m_StateLengths = new List<StateLength>();
 		[SerializeField] int m_DefaultState;
 
 		// Runtime state, made fresh in each copy.
 		[NonSerialized] bool m_Played;
 		[NonSerialized] int m_State;
-		[NonSerialized] float m_Time;	// time in the state, already multiplied by speed
+		[NonSerialized] float m_Time;	// time in the state, already multiplied by speed; every state lasts 1 s
 		[NonSerialized] float m_Speed = 1f;
 		[NonSerialized] Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		[NonSerialized] Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-
-		// Host: the length of a state (1 s unless set).
-		public void SetStateLength(int hash, float seconds)
-		{
-			StateLength entry = m_StateLengths.Find(s => s.hash == hash);
-			if (entry == null)
-			{
-				entry = new StateLength { hash = hash };
-				m_StateLengths.Add(entry);
-			}
-			entry.seconds = seconds;
-		}
 
 		// Host: the state it is in at first (0 unless set).
 		public int defaultState
@@ -61,36 +40,18 @@ namespace UnityEngine
 		{
 			m_Played = true;
 			m_State = stateNameHash;
-			m_Time = normalizedTime * StateLengthOf(stateNameHash);
+			m_Time = normalizedTime;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			int state = m_Played ? m_State : m_DefaultState;
-			return new AnimatorStateInfo { nameHash = state, normalizedTime = m_Time / StateLengthOf(state) };
+			return new AnimatorStateInfo { nameHash = state, normalizedTime = m_Time };
 		}
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
 
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_Floats.TryGetValue(name, out value) ? value : 0f;
-		}
-
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-
-		public bool GetBool(string name)
-		{
-			bool value;
-			return m_Bools.TryGetValue(name, out value) && value;
-		}
-
-		float StateLengthOf(int hash)
-		{
-			StateLength entry = m_StateLengths.Find(s => s.hash == hash);
-			return entry != null && entry.seconds > 0f ? entry.seconds : 1f;
-		}
 
 		protected internal override void OnEngineTick(float deltaTime, float unscaledDeltaTime)
 		{

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static string loadedLevelName { get { return Host.LoadedScene; } }
-
 		public static string persistentDataPath
 		{
 			get

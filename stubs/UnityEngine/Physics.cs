@@ -29,11 +29,6 @@ namespace UnityEngine
 		{
 			return layerName == null ? -1 : Array.IndexOf(s_Names, layerName);
 		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < s_Names.Length && s_Names[layer] != null ? s_Names[layer] : "";
-		}
 	}
 
 	public struct ContactPoint
@@ -53,7 +48,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int AllLayers = -1;
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
 		// An oriented box in world space: unit axes, half extents along them.

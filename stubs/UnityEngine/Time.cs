@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; internal set; }
 
 		internal static void Advance(float dt)
 		{
@@ -19,7 +18,6 @@ namespace UnityEngine
 			time += deltaTime;
 			timeSinceLevelLoad += deltaTime;
 			realtimeSinceStartup += dt;
-			frameCount++;
 		}
 
 		internal static void Reset()
@@ -27,7 +25,6 @@ namespace UnityEngine
 			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = timeSinceLevelLoad = 0f;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
-			frameCount = 0;
 		}
 	}
 }
