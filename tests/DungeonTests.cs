@@ -27,6 +27,15 @@ public class DungeonTests
 		Assert.True(x > 27f && x < 29.8f, game.State);
 	}
 
+	// Resting against the wall keeps the contact, so the next click, away from it, is not lost to a new wall hit.
+	[Fact]
+	public void TheFirstClickAfterAWallStopMovesThePlayer()
+	{
+		Game game = Level1();
+		game.Do("click 25 35", "wait 2", "click 35 35", "wait 2");
+		Assert.True(game.Walk(25f, 35f), game.State);
+	}
+
 	[Fact]
 	public void BreakingAFernGivesItsCoinAndTheChestItsKey()
 	{

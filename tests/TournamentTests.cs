@@ -170,6 +170,21 @@ public class TournamentTests
 		Assert.Equal(0, Host.ErrorCount);
 	}
 
+	// Two riders never end on one spot, and a body never sinks through the floor: a knight put on the player and half
+	// a unit into the floor is set back on it and pushed off him, and it stays in the maze.
+	[Fact]
+	public void AKnightOnThePlayersSpotIsPushedOffAndStaysOnItsFloor()
+	{
+		Game game = Tournament();
+		Ready(game);
+		Knight.transform.position = game.Player.transform.position - Vector3.up * 0.5f;
+		game.Do("wait 0.5");
+		Assert.True((Knight.transform.position - game.Player.transform.position).magnitude > 1f && Knight.transform.position.y > -0.2f, game.State);
+		string state = game.Do("wait 10");
+		Assert.True(OnFloor(game, Pos(Game.Line(state, "enemy knight"))) && Knight.transform.position.y > -0.2f, state);
+		Assert.Equal(0, Host.ErrorCount);
+	}
+
 	// The rule under the joust: a knight only loses hp to a charge, by attack − defence.
 	[Fact]
 	public void OnlyAChargeHurtsAKnight()

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Physics, RaycastHit, LayerMask, Collision and ContactPoint: only the members the game calls.
-// Every collider is a BoxCollider; queries and contacts are computed on oriented boxes, nothing is resolved.
+// Every collider is a BoxCollider; queries and contacts are computed on oriented boxes; bodies are pushed out of what they overlap.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -159,8 +159,11 @@ namespace UnityEngine
 
 		// ---- Physics step (called by the frame loop after FixedUpdate) ----
 
-		// Colliders that touched (rigidbody side, other side) at the last step.
-		static HashSet<Pair> s_Touching = new HashSet<Pair>();
+		const float ContactOffset = 0.01f, PartSpeed = 8f;
+
+		// Colliders that touched (rigidbody side, other side) at the last step, with the distance from the body's box
+		// centre to the other box where it rested after the overlap (-1 while they overlap).
+		static Dictionary<Pair, float> s_Touching = new Dictionary<Pair, float>();
 
 		internal static void Simulate(float dt)
 		{
@@ -181,7 +184,7 @@ namespace UnityEngine
 				boxes.Add(c.GetWorldBox());
 			}
 
-			HashSet<Pair> touching = new HashSet<Pair>();
+			Dictionary<Pair, float> touching = new Dictionary<Pair, float>();
 			List<KeyValuePair<Rigidbody, Vector3>> pushes = new List<KeyValuePair<Rigidbody, Vector3>>();
 			List<Message> messages = new List<Message>();
 			for (int i = 0; i < live.Count; i++)
@@ -191,18 +194,35 @@ namespace UnityEngine
 				for (int j = 0; j < live.Count; j++)
 				{
 					if (i == j || owners[j] == rb) continue;
-					if (!Overlap(boxes[i], boxes[j])) continue;
 					BoxCollider c = live[i], o = live[j];
 					Pair pair = new Pair(c, o);
-					touching.Add(pair);
-					bool begins = !s_Touching.Contains(pair);
+					// A contact lasts until the body's centre has moved off by the contact offset from where it rested
+					// after the overlap: a body resting against a wall, or turning there, keeps touching it.
+					float rest;
+					bool begins = !s_Touching.TryGetValue(pair, out rest);
+					bool inside = Overlap(boxes[i], boxes[j]);
+					if (!inside && begins) continue;
+					float off = inside ? -1f : (boxes[j].ClosestPoint(boxes[i].center) - boxes[i].center).magnitude;
+					if (!inside && rest >= 0f && off > rest + ContactOffset) continue;
+					touching[pair] = inside || rest < 0f ? off : rest;
 					GameObject receiver = rb.gameObject;
 					if (c.isTrigger || o.isTrigger)
 					{
 						if (begins) messages.Add(new Message("OnTriggerEnter", receiver, o));
 						continue;
 					}
-					if (owners[j] == null) pushes.Add(new KeyValuePair<Rigidbody, Vector3>(rb, PushOut(boxes[i], boxes[j], rb.transform.position - rb.m_LastPosition)));
+					Vector3 moved = rb.transform.position - rb.m_LastPosition;
+					if (inside && owners[j] == null) pushes.Add(new KeyValuePair<Rigidbody, Vector3>(rb, PushOut(boxes[i], boxes[j], moved)));
+					else if (inside && i < j)
+					{
+						// Two bodies part sideways, half each, to the sides they came from, but no faster than the engine
+						// lets them (its depenetration speed), so a rider walking into another stops and a charge runs through.
+						Vector3 part = PushOut(boxes[i], boxes[j], moved - (owners[j].transform.position - owners[j].m_LastPosition)) * 0.5f;
+						part.y = 0f;
+						if (part.magnitude > PartSpeed * dt / 2f) part = part.normalized * (PartSpeed * dt / 2f);
+						pushes.Add(new KeyValuePair<Rigidbody, Vector3>(rb, part));
+						pushes.Add(new KeyValuePair<Rigidbody, Vector3>(owners[j], -part));
+					}
 					Vector3 point = boxes[j].ClosestPoint(boxes[i].center);
 					ContactPoint contact = new ContactPoint();
 					contact.point = point;
@@ -222,16 +242,17 @@ namespace UnityEngine
 				m.receiver.SendMessage(m.name, m.arg);
 			}
 
-			// 4. A body does not stay inside a solid collider that has no body: push it out sideways.
+			// 4. A body does not stay inside a solid collider or another body: push it out.
 			foreach (KeyValuePair<Rigidbody, Vector3> push in pushes)
 				if (push.Key != null) push.Key.transform.position = push.Key.transform.position + push.Value;
 			foreach (Rigidbody rb in bodies)
 				if (!pushes.Exists(p => p.Key == rb)) rb.m_LastPosition = rb.transform.position;
 		}
 
-		// The shortest move along the static box's axes that takes the body's box out of it, to the side where the body
+		// The shortest move along the solid box's axes that takes the body's box out of it, to the side where the body
 		// was when it last touched no solid (a fast body may have passed the middle of a thin wall). A body standing on
-		// the solid (its centre above the solid's top) and shortest out upwards is left where it is.
+		// the solid (its centre above the solid's top) and shortest out upwards is only set back up by what it moved down,
+		// so it never sinks through a floor, and one that tilts into it stays where it is.
 		static Vector3 PushOut(Box body, Box solid, Vector3 moved)
 		{
 			Vector3 d = body.center - solid.center;
@@ -249,7 +270,7 @@ namespace UnityEngine
 				float before = along - Vector3.Dot(moved, n);
 				float side = Math.Abs(before) >= reach - 1e-3f ? Math.Sign(before) : (along >= 0f ? 1f : -1f);
 				bestDepth = depth;
-				best = k == 1 ? Vector3.zero : n * (side * reach - along);
+				best = k == 1 ? n * Math.Min(depth, Math.Max(0f, -Vector3.Dot(moved, n))) : n * (side * reach - along);
 			}
 			return best;
 		}
