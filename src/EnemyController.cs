@@ -118,7 +118,7 @@ public class EnemyController : MovingObject
 
 	void Update ()
 	{
-		if( bIsActive )
+		if( bIsActive && !bIsDead )
 		{
 			if( !Singleton<GameplayManager>.Instance.IsGamePaused )
 			{
@@ -145,8 +145,6 @@ public class EnemyController : MovingObject
 
     void StateDeath_Enter() 
     {
-        Singleton<GameplayManager>.Instance.SpottedByEnemies--;
-
         Singleton<FabricManager>.Instance.StopSFX_3D( FabricManagerID.SoundEvent.no_pmk_run, gameObject );
         Singleton<FabricManager>.Instance.StopSFX_3D( FabricManagerID.SoundEvent.no_pmk_walk, gameObject );
         Singleton<FabricManager>.Instance.PlaySFX_3D( FabricManagerID.SoundEvent.no_pmk_die, gameObject );
@@ -157,7 +155,7 @@ public class EnemyController : MovingObject
         LoosePlayer();
 
         mTimeWait = 0f;
-        mTimeWaitToDo       = Random.Range( 30, 60 ) / 10;
+        mTimeWaitToDo       = Random.Range( 30, 60 ) / 10f;
         MaxSpeed            = m_FreeroamWanted;
         mRangeCheck         = Random.Range( 0f, mRangeCheckTODO );
 
@@ -250,7 +248,7 @@ public class EnemyController : MovingObject
             mTimeWait       = 0f;
             bIsMoving       = true;
 
-            mTimeWaitToDo   = Random.Range( 20, 50 ) / 10;
+            mTimeWaitToDo   = Random.Range( 20, 50 ) / 10f;
 
             oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_ROAM );
             Singleton<FabricManager>.Instance.PlaySFX_3D( FabricManagerID.SoundEvent.no_pmk_walk, gameObject );
@@ -347,6 +345,7 @@ public class EnemyController : MovingObject
                 }
                 else 
                 {
+                    Singleton<GameplayManager>.Instance.SpottedByEnemies--;
                     Singleton<FabricManager>.Instance.StopSFX_3D( FabricManagerID.SoundEvent.no_pmk_run, gameObject );
                     oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_IDLE );;
                     m_SM.SetState( (byte)States.Freeroam );
@@ -382,6 +381,10 @@ public class EnemyController : MovingObject
     {
         if( m_SM.CurrentState != (byte)States.Death )
         {
+            if( m_SM.CurrentState == (byte)States.Freeroam )
+            {
+                Singleton<GameplayManager>.Instance.SpottedByEnemies++;
+            }
             m_SM.SetState( (byte)States.Attack );
         }
     }
@@ -416,7 +419,7 @@ public class EnemyController : MovingObject
         {
             KnockBack( _transform.position, _rigidbody, collision2.contacts[0].point, 0.25f );
 
-            mTimeWaitToDo   = Random.Range( 10, 30 ) / 10;
+            mTimeWaitToDo   = Random.Range( 10, 30 ) / 10f;
             mTimeWait       = 0f;
             bIsMoving       = false;
             CurrentSpeed    = 0f;
@@ -458,12 +461,16 @@ public class EnemyController : MovingObject
 
                 if( bCharge )
                 {
-                    if( mStun == 0f )
+                    if( mStun <= 0f )
                     {
                         Singleton<FeedbackManager>.Instance.addFeedback( _transform, FeedbackManager.FeedbackType.ChargeHit, string.Empty );
                     }
                     mStun = mStunToDo;
                     oEmiter.enableEmission = true;
+                    if( m_SM.CurrentState == (byte)States.Freeroam )
+                    {
+                        Singleton<GameplayManager>.Instance.SpottedByEnemies++;
+                    }
                     m_SM.SetState( (byte)States.Attack );
                 }
             }
@@ -538,6 +545,10 @@ public class EnemyController : MovingObject
 
         oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_DIE );
 
+        if( m_SM.CurrentState == (byte)States.Attack || m_SM.CurrentState == (byte)States.ChargeSword )
+        {
+            Singleton<GameplayManager>.Instance.SpottedByEnemies--;
+        }
         m_SM.SetState( (byte)States.Death );
 
         oEmiter.enableEmission = false;
@@ -556,7 +567,10 @@ public class EnemyController : MovingObject
 
     void StopRunWalk() 
     {
-        Singleton<FeedbackManager>.Instance.addFeedback( _HipsTr, FeedbackManager.FeedbackType.Vanish, string.Empty );
+        if( bIsDead )
+        {
+            Singleton<FeedbackManager>.Instance.addFeedback( _HipsTr, FeedbackManager.FeedbackType.Vanish, string.Empty );
+        }
         Singleton<FabricManager>.Instance.StopSFX_3D( FabricManagerID.SoundEvent.no_pmk_run, gameObject );
         Singleton<FabricManager>.Instance.StopSFX_3D( FabricManagerID.SoundEvent.no_pmk_walk, gameObject );
 

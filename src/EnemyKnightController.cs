@@ -210,7 +210,7 @@ public class EnemyKnightController : MovingObject
     {
         LoosePlayer();
         mTimeWait = 0;
-        mTimeWaitToDo = Random.Range(30,60)/10;
+        mTimeWaitToDo = Random.Range(30,60)/10f;
         MaxSpeed = m_FreeroamWanted;
         mRangeCheck = Random.Range(0.0f, mRangeCheckTODO);
         oRiderAnim.SetTarget((int)Senario3DAnim.NPC_Horse_Attack_Ready_02);
@@ -324,7 +324,7 @@ public class EnemyKnightController : MovingObject
             ChangeDirection();
             mTimeWait = 0;
             bIsMoving = true;
-            mTimeWaitToDo = Random.Range(20, 50)/10;
+            mTimeWaitToDo = Random.Range(20, 50)/10f;
             Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.en_pmk_horse_move, gameObject);
         }
 
@@ -400,7 +400,7 @@ public class EnemyKnightController : MovingObject
             mStun -= Time.deltaTime;
             if (mStun <= 0)
             {
-                oRiderAnim.SetTarget((int)Senario3DAnim.Horse_Shout);
+                oRiderAnim.SetTarget((int)Senario3DAnim.NPC_Horse_Attack_Ready_02);
                 oEmiter.enableEmission = false;
             }
         }
@@ -443,7 +443,7 @@ public class EnemyKnightController : MovingObject
             if (collision.gameObject.layer == LayerMask.NameToLayer("Wall"))
             {
                 KnockBack(_transform.position, _rigidbody, collision.contacts[0].point, 0.25f);
-                mTimeWaitToDo = Random.Range(10, 30)/10;
+                mTimeWaitToDo = Random.Range(10, 30)/10f;
                 mTimeWait = 0;
                 bIsMoving = false;
                 CurrentSpeed = 0;
@@ -463,7 +463,7 @@ public class EnemyKnightController : MovingObject
                 else
                 {
                     KnockBack(_transform.position, _rigidbody, collision.contacts[0].point, 0.25f);
-                    mTimeWaitToDo = Random.Range(10, 30)/10;
+                    mTimeWaitToDo = Random.Range(10, 30)/10f;
                     mTimeWait = 0;
                     bIsMoving = false;
                     CurrentSpeed = 0;
@@ -493,7 +493,7 @@ public class EnemyKnightController : MovingObject
             {
                 Singleton<FabricManager>.Instance.StopSFX_3D(FabricManagerID.SoundEvent.en_pmk_horse_move, gameObject);
                 KnockBack(_transform.position, _rigidbody, collision.contacts[0].point, 0.25f);
-                mTimeWaitToDo = Random.Range(10, 30) / 10;
+                mTimeWaitToDo = Random.Range(10, 30) / 10f;
                 mTimeWait = 0;
                 bIsMoving = false;
                 CurrentSpeed = 0;

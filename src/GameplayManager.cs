@@ -124,9 +124,10 @@ public class GameplayManager : Singleton<GameplayManager>
 				if(m_CombatMusic)
 				{
 					Singleton<FabricManager>.Instance.PlaySFX_2D(FabricManagerID.SoundEvent.stng_pmk_roam);
+					Singleton<FabricManager>.Instance.PlayMusic(FabricManagerID.SoundEvent.mus_pmk_roam);
+					Singleton<FabricManager>.Instance.GetAudioComponent(FabricManagerID.SoundEvent.mus_pmk_roam).AudioSource.time = oMusicTime;
+					m_CombatMusic = false;
 				}
-                Singleton<FabricManager>.Instance.PlayMusic(FabricManagerID.SoundEvent.mus_pmk_roam);
-                Singleton<FabricManager>.Instance.GetAudioComponent(FabricManagerID.SoundEvent.mus_pmk_roam).AudioSource.time = oMusicTime;
             }
         }
     }

@@ -102,7 +102,7 @@ public class InputManager : Singleton<InputManager>
             {
                 // press state is true
                 m_OnClickScreenPos = Input.mousePosition;
-                m_OnHoldScreenPos = Vector3.zero;
+                m_OnHoldScreenPos = Input.mousePosition;
                 m_Pressed = true;
                 m_OnClickLayer = -1;
                 // Checks for what was hit on click

@@ -89,7 +89,7 @@ public class MecanimControl : MonoBehaviour
 
 		AnimatorStateInfo info = m_Anim.GetCurrentAnimatorStateInfo(0);
 		int state = info.nameHash;
-		float now = info.normalizedTime;
+		float now = info.normalizedTime % 1f;	// the time in this round: normalizedTime counts the rounds in its whole part
 
 		int targetCount = m_TargetCount;
 
@@ -107,7 +107,7 @@ public class MecanimControl : MonoBehaviour
 				targetCount = m_TargetCount;
 				info = m_Anim.GetCurrentAnimatorStateInfo(0);
 				state = info.nameHash;
-				now = info.normalizedTime;
+				now = info.normalizedTime % 1f;
 			}
 
 			bool fire = false;

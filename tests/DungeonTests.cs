@@ -109,6 +109,9 @@ public class DungeonTests
 		state = game.Do("wait 1");
 		Assert.Contains("label Enemies \"3\"", state);
 		Assert.True(state.Contains("item potion") || Singleton<EquipmentManager>.Instance.Gold > gold, state);
+		// a pause does not stand the dead ogre up again
+		game.Do("ui Hud OnClick_Pause", "wait 0.5");
+		Assert.Equal(MecanimControl.Animations.ENEMY_DIE, ((EnemyController)ogre).oMecanimEnemy.GetCurrentState());
 	}
 
 	// Damage is attack − defence, and never less than 1.
@@ -130,6 +133,7 @@ public class DungeonTests
 		Game game = new Game(1, 2);
 		string state = game.Do("wait 1", "press 38 28", "drag 39.8 26.8", "wait 1.3", "release", "wait 0.5");
 		Assert.Contains("room 2 hp 4/6 state 1 active stunned", state);
+		Assert.Contains("music mus_pmk_battle playing", state);
 		Assert.Contains("feedback Feedback \"-2\"", state);
 		Assert.True(game.Player.transform.position.x < 33f, state);
 	}
@@ -161,6 +165,49 @@ public class DungeonTests
 		Assert.True(game.Player.m_HP < 10f, state);
 		Assert.True(game.Kill(ogre));
 		Assert.Contains("music mus_pmk_roam playing", game.Do("wait 3"));
+	}
+
+	// An ogre that never spotted the player (it can't see): striking it makes it chase, with the battle music.
+	[Fact]
+	public void AnOgreStruckBeforeItSpotsThePlayerChasesWithTheBattleMusic()
+	{
+		Game game = Level1();
+		EnemyController ogre = (EnemyController)game.Builder.m_EnemyRef.Last();
+		ogre.m_DetectRange = 0f;
+		Assert.True(game.GoTo(2));
+		for (int i = 0; i < 10 && ogre.m_HP == 6f; i++) { game.Click(ogre); game.Do("wait 0.5"); }
+		string state = game.Do("wait 1");
+		Assert.Contains("room 2 hp 4/6 state 2 active", state);
+		Assert.Contains("music mus_pmk_battle playing", state);
+	}
+
+	// Level 2, seed 7: two giant ogres in room 2. Killing the one that never spotted the player leaves the other's battle music.
+	[Fact]
+	public void KillingAnOgreThatNeverSpottedThePlayerKeepsTheBattleMusic()
+	{
+		Game game = new Game(2, 7);
+		game.Do("wait 1");
+		EnemyController roaming = (EnemyController)game.Builder.m_EnemyRef.Last();
+		roaming.m_DetectRange = 0f;
+		roaming.m_HP = 1f;
+		Assert.True(game.GoTo(2));
+		Assert.Contains("music mus_pmk_battle playing", game.State);
+		Assert.True(game.Kill(roaming));
+		Assert.Contains("music mus_pmk_battle playing", game.Do("wait 0.5"));
+	}
+
+	// A repeating event on a state that loops fires in every round, not only in the first.
+	[Fact]
+	public void ARepeatingEventFiresInEveryRoundOfALoopingState()
+	{
+		Game game = Level1();
+		MecanimControl mecanim = game.Player.GetComponentInChildren<MecanimControl>();
+		int fired = 0;
+		mecanim.AddEvent(mecanim.GetCurrentState(), 0.5f, 0, t => fired++, false);
+		game.Do("wait 0.1");
+		int first = fired;
+		game.Do("wait 3");
+		Assert.Equal(first + 3, fired);
 	}
 
 	[Fact]
