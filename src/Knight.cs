@@ -118,8 +118,8 @@ public class Knight : MonoBehaviour
 		{
 			m_IsAttacking = true;
 			mAttackJamSafetyTimer = 0f;
-			m_Mecanim.AddEvent(1130333774, 0.4f, 0, Attack, true);
-			m_Mecanim.AddEvent(1130333774, 1f, 0, AttackEnd, true);
+			m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Attack, 0.4f, 0, Attack, true);
+			m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Attack, 1f, 0, AttackEnd, true);
 
 			Vector3 toTarget = i_GameObj.transform.position - m_Horse._transform.position;
 			bool inFrontOf = Vector3.Dot(toTarget.normalized, m_Horse._transform.forward) > 0f;
@@ -130,7 +130,7 @@ public class Knight : MonoBehaviour
 
 			// calculate direction
 			float dot = Vector3.Dot(toTarget.normalized, m_Horse._transform.right);
-			m_Mecanim.SetTarget(1130333774);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Attack);
 			m_Mecanim.m_Anim.SetFloat("knightAttackDir", dot);
 			m_Mecanim.m_Anim.speed = 2f;
 
@@ -150,7 +150,6 @@ public class Knight : MonoBehaviour
 
 	void Attack(int i_Type)
 	{
-		bool bAttacked = false;
 		m_Horse.m_SlashFx.Play();
 		m_Horse.m_SlashScript.LookAtCamera();
 		// attack enemy
@@ -158,7 +157,6 @@ public class Knight : MonoBehaviour
 
 			MovingObject moveEnemy = m_CurrenEnemyAttack.GetComponent<MovingObject>();
 			if(moveEnemy!=null && moveEnemy.m_HP > 0.0f) {
-				bAttacked = true;
 				m_Horse.SetDamageBarEnemy(moveEnemy);
 				moveEnemy.Hurt(m_Horse.m_AttackPower, m_Transform.position, false);
 				Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_hit, this.gameObject);
@@ -168,7 +166,6 @@ public class Knight : MonoBehaviour
 
 		// interact with object
 		if(m_CurrentInteractWith!=null){
-			bAttacked = true;
 			m_CurrentInteractWith.DoInteraction();
 			m_CurrentInteractWith = null;
 		}
@@ -190,7 +187,7 @@ public class Knight : MonoBehaviour
 				{
 					bAllDead = false;
 					m_Mecanim.m_Anim.speed = 1f;
-					m_Mecanim.SetTarget(1432961145);
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 					Invoke("ReAttack", 0.05f);
 				}
 			}
@@ -200,7 +197,7 @@ public class Knight : MonoBehaviour
 		{
 			m_CurrenEnemyAttack = null;
 			m_Mecanim.m_Anim.speed = 1f;
-			m_Mecanim.SetTarget(1432961145);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 			m_Horse.m_FloorInteract.SetActive(false);
 		}
 
@@ -236,7 +233,7 @@ public class Knight : MonoBehaviour
 	public bool IsBlocking()
 	{
 		int currenState = m_Mecanim.GetCurrentState();
-		return currenState == -1082437560;
+		return currenState == (int)chaKnight_Controller.Base_Layer.Block_Loop;
 	}
 
 
@@ -245,10 +242,10 @@ public class Knight : MonoBehaviour
 		if(!m_IsAttacking)
 		{
 			Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_hurt, this.gameObject);
-			m_Mecanim.AddEvent(1321267574, 0.8f, 0, HurtEnd, true);
+			m_Mecanim.AddEvent((int)chaKnight_Controller.Base_Layer.Hurt, 0.8f, 0, HurtEnd, true);
 			m_IsHurt = true;
 			m_Mecanim.m_Anim.SetFloat("knightHurtDir", i_Side);
-			m_Mecanim.SetTarget(1321267574);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Hurt);
 		}
 	}
 
@@ -261,7 +258,7 @@ public class Knight : MonoBehaviour
 			Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_hurt, this.gameObject);
 			m_Mecanim.m_Anim.SetFloat("knightHurtDir", i_Side);
 			m_Mecanim.m_Anim.SetBool("isDead", true);
-			m_Mecanim.SetTarget(-1546996312);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Death);
 		}
 		m_IsDead = true;
 	}
@@ -271,7 +268,7 @@ public class Knight : MonoBehaviour
 	{
 		m_IsHurt = false;
 		if(!m_IsDead){
-			m_Mecanim.SetTarget(1432961145);
+			m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 		}
 	}
 
@@ -280,8 +277,6 @@ public class Knight : MonoBehaviour
 	{
 		if( CanAttack() )
 		{
-			bool bInrange = i_InteractWith.IsInRange(m_Horse._transform.position);
-
 			if(i_InteractWith.IsInRange(m_Horse._transform.position)){
 				m_CurrentInteractWith = i_InteractWith;
 				this.AttackStart(i_InteractWith.gameObject);
@@ -320,7 +315,7 @@ public class Knight : MonoBehaviour
 
 	public void Celebration()
 	{
-		m_Mecanim.SetTarget(1332463018);
+		m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Success);
 	}
 
 
@@ -331,39 +326,39 @@ public class Knight : MonoBehaviour
 			switch(m_Horse.CurrentState)
 			{
 			case PlayerController.States.idle:
-				if(m_Mecanim.GetCurrentState()!= 1432961145){
-					m_Mecanim.SetTarget(1432961145);
+				if(m_Mecanim.GetCurrentState()!= (int)chaKnight_Controller.Base_Layer.Idle){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Idle);
 				}
 				break;
 				
 			case PlayerController.States.moving:
-				if(m_Mecanim.GetCurrentState()!= 518456557){
-					m_Mecanim.SetTarget(518456557);
+				if(m_Mecanim.GetCurrentState()!= (int)chaKnight_Controller.Base_Layer.movement){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.movement);
 				}
 				break;
 
 			case PlayerController.States.charge:
-				if(m_Mecanim.GetCurrentState() != -318493414){
-					m_Mecanim.SetTarget(-318493414);
+				if(m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Joust_Loop){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Joust_Loop);
 				}
 				break;
 
 			case PlayerController.States.holding:
-				if(m_Mecanim.GetCurrentState()!=-1082437560){
-					m_Mecanim.SetTarget(-1082437560);
+				if(m_Mecanim.GetCurrentState()!=(int)chaKnight_Controller.Base_Layer.Block_Loop){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Block_Loop);
 					m_Mecanim.m_Anim.SetFloat("knightBlockDir", 1f);
 				}
 				break;
 
 			case PlayerController.States.success:
-				if(m_Mecanim.GetCurrentState() != 1332463018){
-					m_Mecanim.SetTarget(1332463018);
+				if(m_Mecanim.GetCurrentState() != (int)chaKnight_Controller.Base_Layer.Success){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Success);
 				}
 				break;
 				
 			case PlayerController.States.fail:
-				if(m_Mecanim.GetCurrentState()!= 258661925){
-					m_Mecanim.SetTarget(258661925);
+				if(m_Mecanim.GetCurrentState()!= (int)chaKnight_Controller.Base_Layer.Fail){
+					m_Mecanim.SetTarget((int)chaKnight_Controller.Base_Layer.Fail);
 				}
 				break;
 			}

@@ -174,7 +174,7 @@ public class PlayerController : MovingObject
             m_HP = m_MaxHP;
         }
         InitDamageMeter();
-		m_Mecanim.SetTarget(1432961145);
+		m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Idle);
     }
 
 	private void UpdateVisual(int i_knight = -1, int i_Horse = -1, int i_Sword = -1, int i_Shield  = -1)
@@ -401,7 +401,7 @@ public class PlayerController : MovingObject
 
     void StateIdle_Enter()
     {
-        m_Mecanim.SetTarget(1432961145);
+        m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Idle);
 		IdleHorseSound();
 		
 		if(m_Knight.m_AutoInteractWith != null)
@@ -452,7 +452,7 @@ public class PlayerController : MovingObject
         Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_charge02, gameObject);
 
         // Start Mecanim
-		m_Mecanim.SetTarget(-409901381);
+		m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
 		
 		m_IsBrakingCharge = false;
 		m_IsBrakingMove = false;
@@ -466,9 +466,7 @@ public class PlayerController : MovingObject
         // Is Charging
 		if(!m_IsBrakingCharge)
 		{
-			bool comStop = UpdateMovement();
-			
-			if(!comStop)
+			if(!UpdateMovement())
 			{
 				// Stop moving animation
 				m_IsBrakingMove = true;
@@ -478,9 +476,9 @@ public class PlayerController : MovingObject
                 m_CurrentBrakeSpeed = CurrentSpeed;
 
 				// Play and set the end animation event
-				m_Mecanim.AddEvent(1387224333, 0.5f, 0, BrakeMoveEnded); 
-				m_Mecanim.AddEvent(1387224333, 1.0f, 0, BrakeEnded); 
-				m_Mecanim.SetTarget(1387224333);
+				m_Mecanim.AddEvent((int)chaHorse_Controller.Base_Layer.Brake, 0.5f, 0, BrakeMoveEnded); 
+				m_Mecanim.AddEvent((int)chaHorse_Controller.Base_Layer.Brake, 1.0f, 0, BrakeEnded); 
+				m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Brake);
 			}
 		}
 		else if(m_IsBrakingMove)
@@ -515,7 +513,7 @@ public class PlayerController : MovingObject
 		// New Min Time to charge
         m_Timer = m_MinTimeToCharge;
 		
-		m_Mecanim.SetTarget(1432961145);
+		m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Idle);
 		
 		bActiveTexture = false;
 		// Can charge state set false by default
@@ -604,11 +602,11 @@ public class PlayerController : MovingObject
 		Singleton<FabricManager>.Instance.PlaySFX_3D(FabricManagerID.SoundEvent.pl_pmk_horse_move, gameObject);
 		
 		// Set Movement Data
-		m_Mecanim.SetTarget(-409901381);
+		m_Mecanim.SetTarget((int)chaHorse_Controller.Base_Layer.Movement);
 
 		AccSpeed =                  5.0f;
         RotateSpeed =				7.0f;
-        MaxSpeed =					m_ChargeDistance;
+        MaxSpeed =					15.0f;
         MinSpeed = 					1.0f;
         WantedSpeedAtDistance =		10.0f;
 		
