@@ -366,15 +366,12 @@ public class EnemyController : MovingObject
 
     bool WayToPlayerClear() 
     {
-        bool result = true;
         Vector3 TempRayOrigin       = _transform.position;
         Vector3 TempRayDirection    = Singleton<LevelBuilder>.Instance.oPlayer._transform.position - _transform.position;
 
         float TempDistance          = Vector3.Distance( TempRayOrigin, Singleton<LevelBuilder>.Instance.oPlayer._transform.position );
 
-        result = !Physics.Raycast( TempRayOrigin, TempRayDirection, TempDistance, InputManager.s_ChargingMask );
-
-        return result;
+        return !Physics.Raycast( TempRayOrigin, TempRayDirection, TempDistance, InputManager.s_ChargingMask );
     }
 
     void HurtAnim( int i_Type ) 
@@ -402,7 +399,7 @@ public class EnemyController : MovingObject
                 PlayerController TempPlayer = mAttackTarget.GetComponent<PlayerController>();
                 
                 //if player within distance hurt the player
-                if( !TempPlayer == false )
+                if( TempPlayer != null )
                 {
                     TempPlayer.Hurt( m_AttackPower, _transform.position, false );
                 }
@@ -411,13 +408,13 @@ public class EnemyController : MovingObject
             m_SM.SetState( (byte)States.Attack );
         }
     }
-    void OnCollisionEnter( Collision collision2 )
+    void OnCollisionEnter( Collision collision )
     {
-        if( collision2.gameObject.layer == LayerMask.NameToLayer( "Wall" ) || 
-            collision2.gameObject.layer == LayerMask.NameToLayer( "Interactive" ) ||
-            collision2.gameObject.layer == LayerMask.NameToLayer( "Enemy" ) )
+        if( collision.gameObject.layer == LayerMask.NameToLayer( "Wall" ) || 
+            collision.gameObject.layer == LayerMask.NameToLayer( "Interactive" ) ||
+            collision.gameObject.layer == LayerMask.NameToLayer( "Enemy" ) )
         {
-            KnockBack( _transform.position, _rigidbody, collision2.contacts[0].point, 0.25f );
+            KnockBack( _transform.position, _rigidbody, collision.contacts[0].point, 0.25f );
 
             mTimeWaitToDo   = Random.Range( 10, 30 ) / 10f;
             mTimeWait       = 0f;

@@ -122,9 +122,9 @@ public class EnemyKnightController : MovingObject
         m_HorseRenderer.materials[0].mainTexture = Singleton<EquipmentManager>.Instance.m_HorseTextures[HorseID];
 
         int HelmetID = HelmetChoiceList[Random.Range(0, HelmetChoiceList.Count)];
-        foreach(GameObject obj in m_ShieldGameObjs)
+        foreach(GameObject shield in m_ShieldGameObjs)
         {
-            obj.SetActive(false);
+            shield.SetActive(false);
         }
         m_ShieldGameObjs[HelmetID].SetActive(true);
     }
@@ -305,14 +305,12 @@ public class EnemyKnightController : MovingObject
 
     bool WayToPlayerClear()
     {
-        bool Clear = true;
         Vector3 rayStart = _transform.position;
         Vector3 direction = LevelBuilder.Instance.oPlayer._transform.position - _transform.position;
         float distance = Vector3.Distance(rayStart, LevelBuilder.Instance.oPlayer._transform.position)-0.5f;
 
         RaycastHit hitTarget;
-        Clear = !Physics.SphereCast( rayStart, 1.2f, direction, out hitTarget, distance, InputManager.s_ChargingMask );
-        return Clear;
+        return !Physics.SphereCast( rayStart, 1.2f, direction, out hitTarget, distance, InputManager.s_ChargingMask );
     }
 
     void StateFreeroam_Update()
