@@ -91,9 +91,9 @@ public class EquipmentWindow : Window
 					}
 					else
 					{
-						TwoButtonPopup oBtn = NeedToPurchase();
-						oBtn.callback_1 = new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseBack);
-						oBtn.callback_2 = new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
+						TwoButtonPopup oPopup = NeedToPurchase();
+						oPopup.callback_1 = new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseBack);
+						oPopup.callback_2 = new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
 					}
 				}
 				else
@@ -182,9 +182,9 @@ private void AcceptPurchaseNext()
 				}
 				else
 				{
-					TwoButtonPopup oBtn = NeedToPurchase();
-					oBtn.callback_1 =new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseNext);
-					oBtn.callback_2 =new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
+					TwoButtonPopup oPopup = NeedToPurchase();
+					oPopup.callback_1 =new TwoButtonPopup.m_CallbackEnd(AcceptPurchaseNext);
+					oPopup.callback_2 =new TwoButtonPopup.m_CallbackEnd(ReplacePurchase);
 				}
 			}
 			else
@@ -271,8 +271,8 @@ private void AcceptPurchaseNext()
 		
 		for(int i=0;i< Singleton<LevelInfoManager>.Instance.m_LevelInfo.Length ;i++)
 		{
-			ProgressionManager.LevelInfo m_CurrentLevelInfo = Singleton<ProgressionManager>.Instance.GetLevelInfo(i);
-			m_CurrentLevelInfo.m_Lock = false;
+			ProgressionManager.LevelInfo levelInfo = Singleton<ProgressionManager>.Instance.GetLevelInfo(i);
+			levelInfo.m_Lock = false;
 		}
 	}
 	

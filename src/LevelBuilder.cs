@@ -94,7 +94,7 @@ public class LevelBuilder : Singleton<LevelBuilder>
 			mCurrentLevel = Singleton<ProgressionManager>.Instance.m_CurrentLevel;
 		}
 		
-		Singleton<LevelInfoManager>.Instance.GetLevelInit((int)mCurrentLevel);
+		Singleton<LevelInfoManager>.Instance.GetLevelInit(mCurrentLevel);
 		
 		Singleton<FlurryManager>.Instance.LogEvent(Singleton<FlurryManager>.Instance.s_LEVEL_STARTED + (mCurrentLevel+1).ToString(), new string[0]);
     }
@@ -281,7 +281,7 @@ public class LevelBuilder : Singleton<LevelBuilder>
 				
 				if(_Room != null)
 				{
-					oEnemy = (GameObject)Instantiate(oEnemyType) as GameObject;
+					oEnemy = (GameObject)Instantiate(oEnemyType);
 					oEnemy.transform.parent = transform;
 					_Ai = oEnemy.GetComponent<MovingObject>();
                    PlaceMovingObjectInRoom(_Room, oEnemy);
@@ -315,13 +315,13 @@ public class LevelBuilder : Singleton<LevelBuilder>
 	
 	private void PlaceMovingObjectInRoom(Room _Room, GameObject oMovingObj)
 	{
-            float seed = Random.Range(0, _Room._roomInfo.oRandomPosList.Count);
+            int posIndex = Random.Range(0, _Room._roomInfo.oRandomPosList.Count);
 
-            Vector3 tPos = _Room._roomInfo.oRandomPosList[(int)seed].localPosition;
+            Vector3 tPos = _Room._roomInfo.oRandomPosList[posIndex].localPosition;
             Vector3 finalPos = Vector3.zero;
 
 
-            _Room._roomInfo.oRandomPosList.RemoveRange((int)seed, 1);
+            _Room._roomInfo.oRandomPosList.RemoveRange(posIndex, 1);
 
 
 
@@ -382,22 +382,18 @@ public class LevelBuilder : Singleton<LevelBuilder>
 
     public GameObject doInstanciate(string sObject)
     {
-        GameObject o_Prefab = Instantiate(Resources.Load(sObject)) as GameObject;
-
-        return o_Prefab;
+        return Instantiate(Resources.Load(sObject)) as GameObject;
     }
 
     private void CreateDoor()
     {
         m_DoorRef = new List<Door>();
 		
-        List<Room> availableChest;
 		List<Room> availableRoom;
 		
 		
 			for(int i = 0; i < Info.m_Door; i ++)
 			{
-				availableChest = new List<Room>();
 				availableRoom = new List<Room>();
 				
 				bool bUp = false, bDown = false, bRight = false, bLeft = false;
@@ -573,7 +569,6 @@ public class LevelBuilder : Singleton<LevelBuilder>
 		int NeighborCount = 0;
 		GameObject oKit = null;		
 		Vector3 tPos = Vector3.zero;
-		Vector3 escape = Vector3.zero;
 			
 		foreach(Room _Room in m_RoomList)
 		{
@@ -585,7 +580,6 @@ public class LevelBuilder : Singleton<LevelBuilder>
 			
 			oKit = null;
 			tPos = Vector3.zero;
-			escape = Vector3.zero;
 			
 			xPos = _Room.m_PositionX;
 			yPos = _Room.m_PositionY;
@@ -1030,11 +1024,11 @@ public class LevelBuilder : Singleton<LevelBuilder>
     {
         Room returnRoom = null;
 
-        foreach (Room Index in m_RoomList)
+        foreach (Room room in m_RoomList)
         {
-            if (Index.m_Index == mIndex)
+            if (room.m_Index == mIndex)
             {
-                returnRoom = Index;
+                returnRoom = room;
             }
         }
 
