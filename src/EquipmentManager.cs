@@ -69,7 +69,7 @@ public class EquipmentManager : Singleton<EquipmentManager>
 	
 	void GetCurrentlyEquip()
 	{
-		for(int i = 0; i < 4; ++i)
+		for(int i = 0; i < ProgressionManager.NB_ITEMS; ++i)
 		{
 			if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Helmet[i].m_Equip)
 				m_Equip_Helmet = i;
@@ -85,7 +85,7 @@ public class EquipmentManager : Singleton<EquipmentManager>
 
 	public void DoEquip(equipmentType oType, int currentEquip)
 	{
-		for(int i=0; i<4;++i)
+		for(int i=0; i<ProgressionManager.NB_ITEMS;++i)
 		{
 			switch(oType){
 				case EquipmentManager.equipmentType.Helmet:

@@ -142,7 +142,6 @@ public class MovingObject: AbstractObject
 
 	protected void ChangeMoveTo(Vector3 i_MoveTo)
 	{
-		Vector3 oldDir = m_MoveData.m_Dir;
 		m_MoveData.Setup(_transform.position, i_MoveTo);
 	}
 
@@ -240,8 +239,7 @@ public class MovingObject: AbstractObject
 
 	public virtual void Hurt(int i_Damage, Vector3 i_Origin, bool bCharging)
 	{
-		float diff = 0f;
-		diff = i_Damage - m_Defense;
+		float diff = i_Damage - m_Defense;
 
 		if(m_Defense>=i_Damage)
 			diff=1;

@@ -64,14 +64,11 @@ public class ResultPopup : Window
             // TAKE EQUIPMENT TO UNLOCK
         	bool bAllEquipAlreadyUnlock = true;
 
-           int iEquipName = 0;
-
             if(Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Armor != ProgressionManager.ProgressionSaveInfo.Armor.None)
             {
                 int iArmor = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Armor;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Armor[iArmor].m_Unlock == false)
                 {
-                    iEquipName = iArmor;
                     bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Armor[iArmor].m_Unlock = true;
                 }
@@ -82,7 +79,6 @@ public class ResultPopup : Window
                 int iShield = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Helmet;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Helmet[iShield].m_Unlock == false)
                 {
-                    iEquipName = iShield;
                     bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Helmet[iShield].m_Unlock = true;
                 }
@@ -93,7 +89,6 @@ public class ResultPopup : Window
                 int iSword = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Sword;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Sword[iSword].m_Unlock == false)
                 {
-                    iEquipName = iSword;
                     bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Sword[iSword].m_Unlock = true;
                 }
