@@ -8,42 +8,38 @@ public class BackgroundWindow : Window
 
 	private TweenAlpha oFadeOut;
 
-	public BackgroundWindow()
-	{
-	}
-
 	protected override void Awake()
 	{
 		base.Awake();
-		Object.DontDestroyOnLoad(base.gameObject);
-		TweenAlpha[] components = base.GetComponents<TweenAlpha>();
+		DontDestroyOnLoad(gameObject);
+		TweenAlpha[] components = GetComponents<TweenAlpha>();
 		for (int i = 0; i < components.Length; i++)
 		{
 			TweenAlpha tweenAlpha = components[i];
 			if (tweenAlpha.tweenGroup == 4)
 			{
-				this.oFadeOut = tweenAlpha;
+				oFadeOut = tweenAlpha;
 			}
 			else if (tweenAlpha.tweenGroup == 5)
 			{
-				this.oFadeIn = tweenAlpha;
+				oFadeIn = tweenAlpha;
 			}
 		}
 	}
 
 	public void FadeOut()
 	{
-		Singleton<WindowsManager>.Instance.PushToFront(WindowID.ID.MainBackground, this.GetDisplayIndex());
-		this.oFadeOut.Reset();
-		this.oFadeOut.enabled = true;
+		Singleton<WindowsManager>.Instance.PushToFront(WindowID.ID.MainBackground, GetDisplayIndex());
+		oFadeOut.Reset();
+		oFadeOut.enabled = true;
 	}
 
 	public void FadeIn(WindowID.ID _NextScreen)
 	{
-		this.oNextScreen = _NextScreen;
-		Singleton<WindowsManager>.Instance.PushToFront(WindowID.ID.MainBackground, this.GetDisplayIndex());
-		this.oFadeIn.Reset();
-		this.oFadeIn.enabled = true;
+		oNextScreen = _NextScreen;
+		Singleton<WindowsManager>.Instance.PushToFront(WindowID.ID.MainBackground, GetDisplayIndex());
+		oFadeIn.Reset();
+		oFadeIn.enabled = true;
 	}
 
 	public void OnFadeOutComplete()
@@ -53,8 +49,8 @@ public class BackgroundWindow : Window
 
 	public void OnFadeInComplete()
 	{
-		Debug.Log(string.Concat("FadeInComplete : ", this.oNextScreen));
+		Debug.Log("FadeInComplete : " + oNextScreen);
 		Application.LoadLevelAsync("Navigation");
-		Singleton<WindowsManager>.Instance.PushWindow(this.oNextScreen, 0, null, "Windows", this.GetDisplayIndex());
+		Singleton<WindowsManager>.Instance.PushWindow(oNextScreen, 0, null, "Windows", GetDisplayIndex());
 	}
 }

@@ -2,22 +2,18 @@ using UnityEngine;
 
 public class BaseWindow : Window
 {
-	public BaseWindow()
-	{
-	}
-
 	public void OnClick_Done()
 	{
-		this.m_SM.SetState(3);
+		m_SM.SetState((int)StateManager.StateWindow.FadeOut);
 	}
 
 	public void OnFadeOutComplete()
 	{
-		Singleton<WindowsManager>.Instance.RemoveWindow(this.m_WindowID, this.GetDisplayIndex());
+		Singleton<WindowsManager>.Instance.RemoveWindow(m_WindowID, GetDisplayIndex());
 	}
 
 	public void OnFadeInComplete()
 	{
-		this.m_SM.SetState(2);
+		m_SM.SetState((int)StateManager.StateWindow.Idle);
 	}
 }

@@ -4,23 +4,19 @@ public class CreditsWindow : Window
 {
 	private WindowID.ID oNextScreen;
 
-	public CreditsWindow()
-	{
-	}
-
 	public void OnClick_Back()
 	{
 		Debug.Log("OnClick_NextWindow()");
-		this.oNextScreen = WindowID.ID.MainMenu;
-		this.m_SM.SetState(3);
+		oNextScreen = WindowID.ID.MainMenu;
+		m_SM.SetState((int)StateManager.StateWindow.FadeOut);
 	}
 
 	public void OnFadeOutComplete()
 	{
-		base.PopSelf();
-		if (this.oNextScreen != 0)
+		PopSelf();
+		if (oNextScreen != WindowID.ID.None)
 		{
-			Singleton<WindowsManager>.Instance.PushWindow(this.oNextScreen, 0, null, "Windows", this.GetDisplayIndex());
+			Singleton<WindowsManager>.Instance.PushWindow(oNextScreen, 0, null, "Windows", GetDisplayIndex());
 		}
 		else
 		{
@@ -30,6 +26,6 @@ public class CreditsWindow : Window
 
 	public void OnFadeInComplete()
 	{
-		this.m_SM.SetState(2);
+		m_SM.SetState((int)StateManager.StateWindow.Idle);
 	}
 }

@@ -51,7 +51,7 @@ public class HudWindow : Window
 	// FAST CHANGE SCREEN MANAGER
 	public void OnFadeInComplete()
 	{
-		m_SM.SetState(2);
+		m_SM.SetState((int)StateManager.StateWindow.Idle);
 	}
 
 	public void OnFadeOutComplete()

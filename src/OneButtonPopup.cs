@@ -23,12 +23,12 @@ public class OneButtonPopup : Window
 
 	public void OnClick_OK()
 	{
-		m_SM.SetState(3);
+		m_SM.SetState((int)StateManager.StateWindow.FadeOut);
 	}
 
 	public void OnFadeInComplete()
 	{
-		m_SM.SetState(2);
+		m_SM.SetState((int)StateManager.StateWindow.Idle);
 	}
 
 	public void OnFadeOutComplete()

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 public class TwoButtonPopup : Window
 {
 	public UILabel m_TitleLabel;
@@ -10,54 +8,50 @@ public class TwoButtonPopup : Window
 
 	public UILabel m_ButtonLabel_2;
 
-	public TwoButtonPopup.m_CallbackEnd callbackEnd;
+	public m_CallbackEnd callbackEnd;
 
-	public TwoButtonPopup.m_CallbackEnd callback_1;
+	public m_CallbackEnd callback_1;
 
-	public TwoButtonPopup.m_CallbackEnd callback_2;
-
-	public TwoButtonPopup()
-	{
-	}
+	public m_CallbackEnd callback_2;
 
 	public void OnClick_action_1()
 	{
-		this.callbackEnd = this.callback_1;
-		this.m_SM.SetState(3);
+		callbackEnd = callback_1;
+		m_SM.SetState((int)StateManager.StateWindow.FadeOut);
 	}
 
 	public void OnClick_action_2()
 	{
-		this.callbackEnd = this.callback_2;
-		this.m_SM.SetState(3);
+		callbackEnd = callback_2;
+		m_SM.SetState((int)StateManager.StateWindow.FadeOut);
 	}
 
 	public void SetInfoPopup(string _Title, string _message, string _Button1, string _Button2)
 	{
-		this.m_TitleLabel.text = _Title;
-		this.m_MessageLabel.text = _message;
-		if (this.m_ButtonLabel_1 != null)
+		m_TitleLabel.text = _Title;
+		m_MessageLabel.text = _message;
+		if (m_ButtonLabel_1 != null)
 		{
-			this.m_ButtonLabel_1.text = _Button1;
+			m_ButtonLabel_1.text = _Button1;
 		}
-		if (this.m_ButtonLabel_2 != null)
+		if (m_ButtonLabel_2 != null)
 		{
-			this.m_ButtonLabel_2.text = _Button2;
+			m_ButtonLabel_2.text = _Button2;
 		}
 	}
 
 	public void OnFadeInComplete()
 	{
-		this.m_SM.SetState(2);
+		m_SM.SetState((int)StateManager.StateWindow.Idle);
 	}
 
 	public void OnFadeOutComplete()
 	{
-		if (this.callbackEnd != null)
+		if (callbackEnd != null)
 		{
-			this.callbackEnd();
+			callbackEnd();
 		}
-		Singleton<WindowsManager>.Instance.RemoveWindow(WindowID.ID.TwoButtonPopup, this.GetDisplayIndex());
+		Singleton<WindowsManager>.Instance.RemoveWindow(WindowID.ID.TwoButtonPopup, GetDisplayIndex());
 	}
 
 	public delegate void m_CallbackEnd();
