@@ -58,7 +58,7 @@ public class Breakable : InteractiveObject
 		
 		if(oContain!=Contain.none)
 		{
-		GameObject _template=null;
+		GameObject _collectable=null;
 			switch (oContain)
     		{
      		 case Contain.coin:
@@ -66,37 +66,37 @@ public class Breakable : InteractiveObject
 			
 			if(_value < 15)
 			{
-				_template = Instantiate(Resources.Load("Collectable/CoinLow")) as GameObject;
+				_collectable = Instantiate(Resources.Load("Collectable/CoinLow")) as GameObject;
 				
 			}
 			else if(_value < 35)
 			{
-				_template = Instantiate(Resources.Load("Collectable/CoinMedium")) as GameObject;
+				_collectable = Instantiate(Resources.Load("Collectable/CoinMedium")) as GameObject;
 				
 			}
 			else
 			{
-				_template = Instantiate(Resources.Load("Collectable/CoinHigh")) as GameObject;
+				_collectable = Instantiate(Resources.Load("Collectable/CoinHigh")) as GameObject;
 				
 			}
 			if(m_Type == InteractiveObject.Type.chest)
 			{
 				Invoke("HideGold",1.25f);
-				_template.GetComponent<Coin>().mMultiplier = 5;
+				_collectable.GetComponent<Coin>().mMultiplier = 5;
 			}
 			
-			_template.GetComponent<Coin>().DoCollect(_value);
+			_collectable.GetComponent<Coin>().DoCollect(_value);
 
       break;
 			case Contain.key:
-			_template = Instantiate(Resources.Load("Collectable/Key")) as GameObject;
+			_collectable = Instantiate(Resources.Load("Collectable/Key")) as GameObject;
 			
-			_template.GetComponent<Key>().DoCollect(0);
+			_collectable.GetComponent<Key>().DoCollect(0);
 			
 			break;
 			case Contain.potion:
 			
-			_template = Instantiate(Resources.Load("Collectable/HpPotion")) as GameObject;
+			_collectable = Instantiate(Resources.Load("Collectable/HpPotion")) as GameObject;
 			
 			break;
 			
@@ -106,12 +106,12 @@ public class Breakable : InteractiveObject
 			break;
 			}
 			
-			if(_template!=null)
+			if(_collectable!=null)
 			{
-				_template.transform.parent = _transform.parent.parent;
+				_collectable.transform.parent = _transform.parent.parent;
 				Vector3 _pos = _transform.position;
 				_pos.y += 0.25f;
-				_template.transform.position = _pos;
+				_collectable.transform.position = _pos;
 			}
 		}
 	}

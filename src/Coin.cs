@@ -12,7 +12,7 @@ public class Coin : AbstractCollectable
 	{
 		if(bCollect==false)
 		{
-			int _finalCoin = (int)((float)_value * (float)mMultiplier);
+			int _finalCoin = (int)(_value * mMultiplier);
 			Singleton<LevelBuilder>.Instance.mCoinThisLevel += _finalCoin;
 			Singleton<EquipmentManager>.Instance.Gold += _finalCoin;
 			m_Amount.text = _finalCoin.ToString();

@@ -76,7 +76,7 @@ public class DamageMeter : MonoBehaviour {
 			
 			oTargetObject = _movingObj;
 			oTargetObject.m_DamageMeter = this;
-			mCurrentHP = (float)oTargetObject.m_HP/(float)oTargetObject.m_MaxHP;
+			mCurrentHP = oTargetObject.m_HP/oTargetObject.m_MaxHP;
 			mShownHP = mCurrentHP;
 			oSlider.value = mShownHP;
 			

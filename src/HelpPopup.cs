@@ -62,14 +62,14 @@ public class HelpPopup : Window
 
     private void LoadTuto()
     {
-        GameObject _temp = null;
+        GameObject oPanel = null;
 
-        for (int u = 0; u < m_TutoPanels.Length; u++)
+        for (int i = 0; i < m_TutoPanels.Length; i++)
         {
-            _temp = Instantiate(m_TutoPanels[u].gameObject) as GameObject;
-            _temp.transform.parent = m_TutoHolder.transform;
-            _temp.transform.localPosition = new Vector3(m_DistanceBetween * u, 0, 0);
-            _temp.transform.localScale = Vector3.one;
+            oPanel = Instantiate(m_TutoPanels[i].gameObject) as GameObject;
+            oPanel.transform.parent = m_TutoHolder.transform;
+            oPanel.transform.localPosition = new Vector3(m_DistanceBetween * i, 0, 0);
+            oPanel.transform.localScale = Vector3.one;
         }
     }
 

@@ -60,8 +60,6 @@ public class LevelInfoManager : Singleton<LevelInfoManager>
 	public void GetLevelInit( int mLevel )
 	{
 		
-		LevelInfoManager.LevelInfo _Level = m_LevelInfo[mLevel];
-		
-		Singleton<LevelBuilder>.Instance.InitLevel( _Level );
+		Singleton<LevelBuilder>.Instance.InitLevel( m_LevelInfo[mLevel] );
 	}
 }

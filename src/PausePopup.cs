@@ -9,7 +9,7 @@ public class PausePopup : Window
     {
         base.Awake();
 
-        InitSliderValue();
+        InitSoundSprites();
 
         // MUTE SFX
         Singleton<FabricManager>.Instance.AjustVolumeByType( FabricManager.SoundType.sfx, 0f, false );
@@ -110,7 +110,7 @@ public class PausePopup : Window
         }
     }
 
-    private void InitSliderValue()
+    private void InitSoundSprites()
     {
         if(Singleton<FabricManager>.Instance.m_TypeMute[(int)FabricManager.SoundType.music] == true)
         {

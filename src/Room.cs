@@ -45,32 +45,32 @@ public class Room
 		{
 			for(int i=0; i<mNum;++i)
 			{
-				bool bRon = false;
+				bool bHasContent = false;
 				string oRandomObject=string.Empty;
 				
 				if(bHaveKey == true)
 				{
-					bRon=true;
+					bHasContent=true;
 					oRandomObject = "Key";
 				}
 				
 			if(!Singleton<LevelBuilder>.Instance.Info.m_JoustingRoom)
 			{
 				
-				if(bRon == false)
+				if(bHasContent == false)
 				{
 					if(UnityEngine.Random.Range(0,100) < m_Chance_Coin)
 					{
 						oRandomObject = "Coin";
-						bRon = true;
+						bHasContent = true;
 					}
 				}
 				
-				if(bRon == false)
+				if(bHasContent == false)
 				{
 					if(UnityEngine.Random.Range(0,100) < m_Chance_Potion)
 					{
-						bRon = true;
+						bHasContent = true;
 						oRandomObject = "Potion";
 					}
 				}
@@ -79,7 +79,7 @@ public class Room
 				
 				
 				
-				GameObject oChest;
+				GameObject oBreakable;
 				float _AngleMinus=0;
 				float _AngleMax=360;
 				
@@ -87,26 +87,26 @@ public class Room
 				{
 					_AngleMinus=180f;
 					_AngleMax=270f;
-					oChest = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest".ToString());
+					oBreakable = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objChest");
 				}
 				else
 				{
-					oChest = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objFern".ToString());
+					oBreakable = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Breakable/objFern");
 				}
-				Breakable _breakableRef = oChest.GetComponent<Breakable>();
+				Breakable _breakableRef = oBreakable.GetComponent<Breakable>();
 				
 				
-				oChest.transform.parent = _transform;
-				oChest.transform.localEulerAngles = new Vector3 (0, UnityEngine.Random.Range(_AngleMinus,_AngleMax), 0);
+				oBreakable.transform.parent = _transform;
+				oBreakable.transform.localEulerAngles = new Vector3 (0, UnityEngine.Random.Range(_AngleMinus,_AngleMax), 0);
 				int _randomInt = UnityEngine.Random.Range(0,_roomInfo.oRandomPosList.Count);
-				oChest.transform.localPosition = _roomInfo.oRandomPosList[_randomInt].localPosition;
+				oBreakable.transform.localPosition = _roomInfo.oRandomPosList[_randomInt].localPosition;
 				_roomInfo.oRandomPosList.RemoveRange(_randomInt,1);
 				
-				_breakableRef._transform = oChest.transform;
+				_breakableRef._transform = oBreakable.transform;
 				
 				if(bHaveKey == true)
 				{
-					bRon = true;
+					bHasContent = true;
 					bHaveKey = false;
 					_breakableRef.oContain = Breakable.Contain.key;
 				}
@@ -139,7 +139,7 @@ public class Room
 				GameObject oTree;
 				
 				 
-				 oTree = Singleton<LevelBuilder>.Instance.doInstanciate(("Interactive/Scenery/Scenery_" + UnityEngine.Random.Range(1,4)).ToString());
+				 oTree = Singleton<LevelBuilder>.Instance.doInstanciate("Interactive/Scenery/Scenery_" + UnityEngine.Random.Range(1,4));
 				
 				oTree.transform.parent = _transform;
 				

@@ -37,8 +37,8 @@ public class ShaderManager : MonoBehaviour
 		{
 			LightmapSettings.lightmaps = null;
 			
-			Renderer[] m_rend = oLevelHolder.GetComponentsInChildren<Renderer>();
-			foreach(Renderer _rend in m_rend)
+			Renderer[] _renderers = oLevelHolder.GetComponentsInChildren<Renderer>();
+			foreach(Renderer _rend in _renderers)
 			{
                 
 				_rend.lightmapIndex = 0;
@@ -51,17 +51,17 @@ public class ShaderManager : MonoBehaviour
 			LightmapSettings.lightProbes = null;
             
 			
-			foreach( ShaderModifier m_ShaderMod in m_ShaderModifier)
+			foreach( ShaderModifier _shaderMod in m_ShaderModifier)
 			{
-				if( m_ShaderMod.mRefMaterial != null && m_ShaderMod.m_Low_Shader != null && m_ShaderMod.m_High_Shader != null)
+				if( _shaderMod.mRefMaterial != null && _shaderMod.m_Low_Shader != null && _shaderMod.m_High_Shader != null)
 				{
 					if( bLowMode )
 					{
-						m_ShaderMod.mRefMaterial.shader = m_ShaderMod.m_Low_Shader;
-						m_ShaderMod.mRefMaterial.color = m_ShaderMod.m_Low_Color;
-						m_ShaderMod.mRefMaterial.SetColor("_MainColor",m_ShaderMod.m_Low_Color);
+						_shaderMod.mRefMaterial.shader = _shaderMod.m_Low_Shader;
+						_shaderMod.mRefMaterial.color = _shaderMod.m_Low_Color;
+						_shaderMod.mRefMaterial.SetColor("_MainColor",_shaderMod.m_Low_Color);
 					}
-					else m_ShaderMod.mRefMaterial.shader = m_ShaderMod.m_High_Shader;
+					else _shaderMod.mRefMaterial.shader = _shaderMod.m_High_Shader;
 				}
 				
 			}

@@ -90,13 +90,13 @@ public class TutorialPopup : Window
 		
 	private void LoadTuto()
 	{
-        GameObject oObject = null;
+        GameObject oPanel = null;
         for(int i = 0; i < m_TutoPanels.Length; ++i)
         {
-            oObject = Instantiate( m_TutoPanels[i].gameObject ) as GameObject;
-            oObject.transform.parent = m_TutoHolder.transform;
-            oObject.transform.localPosition = new Vector3(m_DistanceBetween * i, 0, 0);
-			oObject.transform.localScale = Vector3.one;
+            oPanel = Instantiate( m_TutoPanels[i].gameObject ) as GameObject;
+            oPanel.transform.parent = m_TutoHolder.transform;
+            oPanel.transform.localPosition = new Vector3(m_DistanceBetween * i, 0, 0);
+			oPanel.transform.localScale = Vector3.one;
         }
 	}
 
