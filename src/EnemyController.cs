@@ -197,7 +197,7 @@ public class EnemyController : MovingObject
 
             if( mStun <= 0f )
             {
-                oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_WALK );
+                oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_RUN );
                 Singleton<FabricManager>.Instance.PlaySFX_3D( FabricManagerID.SoundEvent.no_pmk_run, gameObject );
             }
             else
@@ -358,7 +358,7 @@ public class EnemyController : MovingObject
             if( mStun <= 0f ) 
             {
                 Singleton<FabricManager>.Instance.PlaySFX_3D( FabricManagerID.SoundEvent.no_pmk_run, gameObject );
-                oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_WALK );
+                oMecanimEnemy.SetTarget( MecanimControl.Animations.ENEMY_RUN );
                 oEmiter.enableEmission = false;
             }
         }

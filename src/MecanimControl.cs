@@ -9,7 +9,7 @@ public class MecanimControl : MonoBehaviour
 	{
 		public const int ENEMY_IDLE = (int)chaTroll_Controller.Base_Layer.Idle;
 		public const int ENEMY_ROAM = (int)chaTroll_Controller.Base_Layer.Walk;
-		public const int ENEMY_WALK = (int)chaTroll_Controller.Base_Layer.Run;
+		public const int ENEMY_RUN = (int)chaTroll_Controller.Base_Layer.Run;
 		public const int ENEMY_ATTACK = (int)chaTroll_Controller.Base_Layer.Attack;
 		public const int ENEMY_HURT = (int)chaTroll_Controller.Base_Layer.Hurt;
 		public const int HURT_CHARGE = (int)chaTroll_Controller.Base_Layer.HurtCharged;
