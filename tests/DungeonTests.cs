@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: a dungeon level played through the typed commands. Level 1, seed 7: the player starts at (22, 32) in room 1;
+// A dungeon level played through the typed commands. Level 1, seed 7: the player starts at (22, 32) in room 1;
 // a fern with a coin stands at (25, 38), the key chest at (28, 28) in room 2 with an ogre, the first door at (30, 25).
 public class DungeonTests
 {

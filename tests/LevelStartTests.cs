@@ -6,7 +6,7 @@ using Xunit;
 
 public class LevelStartTests
 {
-	// Job 1: every level of the table starts through the launcher with a maze that keeps LevelBuilder's rules.
+	// Every level of the table starts through the launcher with a maze that keeps LevelBuilder's rules.
 	[Fact]
 	public void EveryLevelStartsWithItsMazeHudAndMusic()
 	{

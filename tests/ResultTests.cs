@@ -33,7 +33,7 @@ public class ResultTests
 		return scenes;
 	}
 
-	// Job 13: a win gives the reward, counts it up, unlocks and saves; Next plays the next level.
+	// A win gives the reward, counts it up, unlocks and saves; Next plays the next level.
 	[Fact]
 	public void WinGivesTheRewardAndNextPlaysTheNextLevel()
 	{
@@ -95,7 +95,7 @@ public class ResultTests
 		Assert.Equal(5, Singleton<ProgressionManager>.Instance.m_CurrentLevel);
 	}
 
-	// Job 16: gold, title and unlocked levels survive a restart; a fresh folder starts a new game.
+	// Gold, title and unlocked levels survive a restart; a fresh folder starts a new game.
 	[Fact]
 	public void TheSavedGameSurvivesARestart()
 	{

@@ -18,7 +18,7 @@ public class ShopTests
 
 	static bool Sounding(FabricManagerID.SoundEvent e) { return Singleton<FabricManager>.Instance.GetAudioComponent(e).AudioSource.isPlaying; }
 
-	// Job 14: paging shows the item's value, its stat change and "Locked"; Next on it gives the locked message; Back leaves.
+	// Paging shows the item's value, its stat change and "Locked"; Next on it gives the locked message; Back leaves.
 	[Fact]
 	public void ALockedItemShowsTheLockedMessage()
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the tournament levels, played through the typed commands (level 3, seed 7: the knight readies in room 2).
+// The tournament levels, played through the typed commands (level 3, seed 7: the knight readies in room 2).
 public class TournamentTests
 {
 	static Game Tournament(int level = 3)

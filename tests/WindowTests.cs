@@ -6,7 +6,7 @@ public class WindowTests
 {
 	static string Instruction(string state) { return Game.Line(state, "  label Instruction"); }
 
-	// Job 11: the movement tutorial pauses level 0, the arrows page, OK resumes; level 3 opens the tournament one.
+	// The movement tutorial pauses level 0, the arrows page, OK resumes; level 3 opens the tournament one.
 	[Fact]
 	public void TutorialsPauseThePlayPageAndResume()
 	{
@@ -37,7 +37,7 @@ public class WindowTests
 		Assert.Equal(0, Host.ErrorCount);
 	}
 
-	// Job 12: pause, the sound toggles, help and its pages, resume.
+	// Pause, the sound toggles, help and its pages, resume.
 	[Fact]
 	public void PauseTogglesSoundShowsHelpAndResumes()
 	{
@@ -85,7 +85,7 @@ public class WindowTests
 		return game;
 	}
 
-	// Job 12: quit closes the Hud and lands on the level selector, logging the quit.
+	// Quit closes the Hud and lands on the level selector, logging the quit.
 	[Fact]
 	public void QuitGoesToTheLevelSelector()
 	{
@@ -99,7 +99,7 @@ public class WindowTests
 		Assert.Equal(0, Host.ErrorCount);
 	}
 
-	// Job 15: the credits scroll, start over past the end, and Back opens the main menu.
+	// The credits scroll, start over past the end, and Back opens the main menu.
 	[Fact]
 	public void CreditsScrollStartOverAndGoBack()
 	{
