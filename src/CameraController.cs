@@ -223,18 +223,18 @@ public class CameraController : MonoBehaviour {
 		 Touch touchZero = Input.GetTouch (0);
 		 Touch touchOne =  Input.GetTouch (1);
 		 
-		 float mDifferenceZoomVector = Vector2.Distance (touchZero.position, touchOne.position) - Vector2.Distance (touchZero.position - touchZero.deltaPosition, touchOne.position - touchOne.deltaPosition);
+		 float pinchDelta = Vector2.Distance (touchZero.position, touchOne.position) - Vector2.Distance (touchZero.position - touchZero.deltaPosition, touchOne.position - touchOne.deltaPosition);
 		 
-		 if (mDifferenceZoomVector < -2)
+		 if (pinchDelta < -2)
 		{
 		
-		mCurrentZoom -= Time.deltaTime * mZoomSpeed * mDifferenceZoomVector;
+		mCurrentZoom -= Time.deltaTime * mZoomSpeed * pinchDelta;
 		mCurrentZoom = Mathf.Clamp(mCurrentZoom, mMinZoom, mMaxZoom);
 		} 
-		if (mDifferenceZoomVector > 2)
+		if (pinchDelta > 2)
 		{
 		
-		mCurrentZoom -= Time.deltaTime * mZoomSpeed * mDifferenceZoomVector;
+		mCurrentZoom -= Time.deltaTime * mZoomSpeed * pinchDelta;
 		mCurrentZoom = Mathf.Clamp(mCurrentZoom, mMinZoom, mMaxZoom);
 		}
 		 

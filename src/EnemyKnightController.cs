@@ -99,7 +99,7 @@ public class EnemyKnightController : MovingObject
         List<int> HorseChoiceList = new List<int>();
         List<int> HelmetChoiceList = new List<int>();
 
-        for(int i = 0; i < 4; ++i)
+        for(int i = 0; i < ProgressionManager.NB_ITEMS; ++i)
         {
             if(i != Singleton<EquipmentManager>.Instance.m_Equip_Armor)
             {

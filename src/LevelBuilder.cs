@@ -400,9 +400,9 @@ public class LevelBuilder : Singleton<LevelBuilder>
 				
 				int Interval = (int)Mathf.Floor(Info.m_Room/(Info.m_Door+1));
 				
-				int Chest = ((i+1)*Interval) +  1;	
+				int doorRoomIndex = ((i+1)*Interval) +  1;	
 
-				Room _Room = GetRoomAtIndex(Chest);
+				Room _Room = GetRoomAtIndex(doorRoomIndex);
 					
 				_Room.bHaveDoor = true;
 

@@ -62,14 +62,11 @@ public class ResultPopup : Window
         if(Singleton<GameplayManager>.Instance.m_win == true)
         {
             // TAKE EQUIPMENT TO UNLOCK
-        	bool bAllEquipAlreadyUnlock = true;
-
             if(Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Armor != ProgressionManager.ProgressionSaveInfo.Armor.None)
             {
                 int iArmor = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Armor;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Armor[iArmor].m_Unlock == false)
                 {
-                    bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Armor[iArmor].m_Unlock = true;
                 }
             }
@@ -79,7 +76,6 @@ public class ResultPopup : Window
                 int iShield = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Helmet;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Helmet[iShield].m_Unlock == false)
                 {
-                    bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Helmet[iShield].m_Unlock = true;
                 }
             }
@@ -89,7 +85,6 @@ public class ResultPopup : Window
                 int iSword = (int)Singleton<LevelBuilder>.Instance.Info.m_Reward.m_Sword;
                 if(Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Sword[iSword].m_Unlock == false)
                 {
-                    bAllEquipAlreadyUnlock = false;
                     Singleton<ProgressionManager>.Instance.SaveGameInfo.m_Sword[iSword].m_Unlock = true;
                 }
             }
